@@ -1,0 +1,17 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Converters;
+
+namespace LgEntidades
+{
+    public class RetornoDeToken
+    {
+        [JsonProperty("token")]
+        public object Token { get; }
+
+        public RetornoDeToken(string token)
+        {
+            Token = token;
+        }
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace LgImportacao
+{
+    public class ConceitoImportacao
+    {
+        public string Conceito { get; set; }
+
+        public int Linha { get; set; }
+    }
+}
