@@ -8,8 +8,6 @@ using Selsalio.Arquitetura.Model;
 using Selsalio.Arquitetura.Util;
 using Selsalio.Arquitetura.Validation;
 using Castle.Core.Internal;
-using br.ixvanor.produto.core.dominio;
-using Selsalio.Arquitetura;
 
 /// <summary>
 /// Returns failures as JSON with a 500 status and publishes each exception to

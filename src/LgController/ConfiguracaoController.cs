@@ -1,9 +1,8 @@
 using Selsalio.Arquitetura.Controllers;
-using Selsalio.Arquitetura.Specification;
 using LgAtributos;
 using LgEntidades;
+using LgEnumeradores;
 using selsalio.infraestrutura.Escopos.ResponsavelCurso;
-using selsalio.infraestrutura.Persistencia.EF;
 using LgEspecificacoes;
 using LgService;
 using LgVModel;

@@ -1,14 +1,11 @@
 using Selsalio.Arquitetura.Controllers;
-using Selsalio.Arquitetura.Exceptions;
 using LgAtributos;
 using LgEntidades;
 using LgEnumeradores;
 using LgInfraServico;
-using LgLogs;
 using LgModel;
 using LgService;
 using LgUtilitarios;
-using MembershipService_Core_Infra.Services.Mail;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;

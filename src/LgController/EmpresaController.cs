@@ -5,8 +5,6 @@ using LgModel;
 using LgService;
 using System.Linq;
 using System.Web.Mvc;
-using br.eguru.produto.core.contrato.Core.Contratos;
-using br.eguru.produto.core.servico;
 using LgEspecificacoes;
 using LgEntidades;
 using System;
@@ -31,7 +29,7 @@ namespace LgController
             var termo = string.Empty;
             // parametros is parsed into key/value pairs using the default separator; idEsperado is
             // a comma-separated id list and _termo is the search term.
-            var listaIdsParametros = LgUtilitarios.UtilitarioDeParametros.ObtenhaParDeParametros(parametros, this.CaracterDeSeparacaoDeParametrosPadrao);
+            var listaIdsParametros = LgUtilitarios.UtilitarioDeParametros.ObtenhaParDeParametros(parametros, CaracterDeSeparacaoDeParametrosPadrao);
             listaIdsParametros.TryGetValue("idEsperado", out idEsperado);
             listaIdsParametros.TryGetValue("_termo", out termo);
             int itens = 10;

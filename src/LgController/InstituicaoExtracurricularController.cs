@@ -1,5 +1,4 @@
 using Selsalio.Arquitetura.Attributes;
-using Selsalio.Arquitetura.Controller;
 using Selsalio.Arquitetura.Interfaces;
 using Selsalio.Arquitetura.Model;
 using Selsalio.Arquitetura.Validation;

@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Controller;
 using LgService;
 using LgModel;
 using System.Web.Mvc;

@@ -1,6 +1,6 @@
 using Selsalio.Arquitetura.Controllers;
 using Selsalio.Arquitetura.Services;
-using br.eguru.produto.core.contrato;
+using br.ixvanor.produto.core.contrato;
 using LgEntidades;
 using System.Web.Mvc;
 using System.Diagnostics.CodeAnalysis;

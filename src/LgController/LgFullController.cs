@@ -5,14 +5,14 @@ using LgFabricas;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using System.Collections;
-using br.eguru.produto.core.dominio.Core.Entidades.Interfaces;
-using br.eguru.produto.core.dominio.Core.Servicos;
+using br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces;
+using br.ixvanor.produto.core.dominio.Core.Servicos;
 using System.Web.Mvc;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 using LgEspecificacoes;
 using Selsalio.Arquitetura.Extensions;
-using br.eguru.produto.core.contrato;
+using br.ixvanor.produto.core.contrato;
 using System.Collections.Generic;
 
 namespace LgController
@@ -68,7 +68,7 @@ namespace LgController
                     var correspondencia = CreateSpec<UsuarioPorLoginSpec>();
                     correspondencia.DefineParameters(loginUsuario);
                     
-                    var usuario = correspondencia.FirstOrDefault() as Usuario;
+                    var usuario = correspondencia.FirstOrDefault() as LgModel.Usuario;
                     return FabricaDeServicosPorInterface.Crie<IServicoUsuario>().ObterPorId(usuario.IdPessoa);
                 }
                 else
@@ -96,7 +96,7 @@ namespace LgController
                     paginacao.ItemsPerPage,
                     ref numeroTotalDeRegistrosEncontrados,
                     UsuarioLogado,
-                    br.eguru.produto.core.dominio.Core.ObjetosValor.EmpresaStatus.Ativa);
+                    br.ixvanor.produto.core.dominio.Core.ObjetosValor.EmpresaStatus.Ativa);
 
                 return listagemEmpresas;
             }

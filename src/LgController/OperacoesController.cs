@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Controller;
 using Selsalio.Arquitetura.Model;
 using Selsalio.Arquitetura.Services;
 using LgService;

@@ -1,5 +1,4 @@
 using System;
-using Selsalio.Arquitetura.Controller;
 using LgService;
 using LgModel;
 using System.Web.Mvc;

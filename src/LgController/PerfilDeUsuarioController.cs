@@ -1,7 +1,6 @@
 using Selsalio.Arquitetura.Attributes;
 using Selsalio.Arquitetura.Interfaces;
 using LgAtributos;
-using LgController.Abstract;
 using LgEnumeradores;
 using LgEntidades;
 using LgModel;

@@ -1,27 +1,21 @@
 using br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
-using br.ixvanor.produto.core.dominio.Core.Seguranca;
 using br.ixvanor.produto.core.infra.GeradorDeExcecao;
-using br.ixvanor.produto.lms.contrato.Interfaces;
 using LgAtributos;
 using LgConversor;
 using LgEnumeradores;
 using LgEspecificacoes;
 using LgImportacao;
 using selsalio.infraestrutura.Excecoes;
-using selsalio.infraestrutura.fabricas;
 using LgModel;
 using LgService;
 using LgStatic;
 using LgUtilitarios;
-using LgValidadores;
-using LgValidadores.Valicoes;
 using LgVModel;
 using Selsalio.Arquitetura.Exceptions.ValidationException;
 using Selsalio.Arquitetura.Extensions;
 using Selsalio.Arquitetura.Attributes;
 using Selsalio.Arquitetura.Model;
-using Selsalio.Arquitetura.Translation;
 using Selsalio.Arquitetura.Validation;
 using Newtonsoft.Json;
 using System;
@@ -31,7 +25,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.IO;
 using System.Text;
-using LgConfiguracoes = Selsalio.Arquitetura.Configurations.ConfigManager;
 
 namespace LgController
 {

@@ -4,7 +4,6 @@ using LgAtributos;
 using LgModel;
 using LgService;
 using System.Web.Mvc;
-using LgTermos;
 namespace LgController
 {
     /// <summary>

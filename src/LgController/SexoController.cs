@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Web.Mvc;
 using Selsalio.Arquitetura.Controllers;
 using Selsalio.Arquitetura.Interfaces;
-using br.eguru.lms.contrato;
-using br.eguru.produto.core.servico;
 
 namespace LgController
 {

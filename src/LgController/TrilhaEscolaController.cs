@@ -4,11 +4,7 @@ using LgEntidades;
 using LgEnumeradores;
 using LgModel;
 using LgService;
-using LgTermos;
 using LgVModel;
-using LgVModel_Util;
-using LgVModel.Enumeradores;
-using LgVModel.EntidadesNegocio;
 
 using System.Web.Mvc;
 

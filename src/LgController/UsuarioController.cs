@@ -1,9 +1,7 @@
 using Selsalio.Arquitetura.Attributes;
 using Selsalio.Arquitetura.Extensions;
 using Selsalio.Arquitetura.Interfaces;
-using br.eguru.produto.core.dominio.Core.Entidades.Interfaces;
 using LgAtributos;
-using LgController.Abstract;
 using LgEnumeradores;
 using LgEntidades;
 using LgEspecificacoes;
@@ -16,7 +14,6 @@ using System.Linq;
 using System.Web.Mvc;
 using System.Globalization;
 using System.Text;
-using br.eguru.produto.core.dominio.Core.ObjetosValor;
 
 namespace LgController
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using LgConversor.Extensoes;
 using LgVModel;
 using LgModel;
 using Selsalio.Arquitetura.Extensions;
@@ -8,7 +7,6 @@ using LgEnum = LgEnumeradores;
 using Selsalio.Arquitetura.Factory;
 using LgImportacao;
 using LgEspecificacoes;
-using LgModel.Interface;
 using LgService;
 
 namespace LgConversor

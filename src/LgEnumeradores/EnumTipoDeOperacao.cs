@@ -11,6 +11,7 @@ namespace LgEnumeradores
         ComunicadosPosEdicao = 6,
         AlgoritmoSelecaoPublicosVinculados = 7,
         ReprovacaoPorPrazo = 8,
+        AutorizadorInscricao = 9,
         Todos = 99
     }
 }

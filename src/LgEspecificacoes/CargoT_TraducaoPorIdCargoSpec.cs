@@ -1,6 +1,5 @@
 using LgModel;
 using System.Linq;
-using LgIdioma;
 using selsalio.infraestrutura.especificacoes;
 
 namespace LgEspecificacoes

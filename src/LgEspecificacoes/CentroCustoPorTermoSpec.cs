@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System;
 using System.Data.Entity;
 using System.Linq.Expressions;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 
 namespace LgEspecificacoes
 {

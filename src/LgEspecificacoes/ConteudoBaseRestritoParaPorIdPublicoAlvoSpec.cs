@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Dominio;
 using LgModel;
 using selsalio.infraestrutura.especificacoes;
 using System.Linq;

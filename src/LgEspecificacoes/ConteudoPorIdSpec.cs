@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Dominio;
 using LgEnumeradores;
 using LgModel;
 using selsalio.infraestrutura.especificacoes;

@@ -1,5 +1,4 @@
 using selsalio.infraestrutura.especificacoes;
-using Selsalio.InfraEstrutura.Especificacoes;
 using LgEntidades;
 using LgModel;
 using System.Linq;

@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Especificacoes.Operadores;
 using selsalio.infraestrutura.especificacoes;
 using LgEntidades;
 using LgModel;

@@ -1,7 +1,6 @@
 namespace LgEspecificacoes
 {
-    using Lg.Arquitetura.Specifications;
-    using Lg.Core.DTOs.Lg;
+    using Selsalio.Arquitetura.Specifications;
     using LgModel;
     using LgVModel;
     using System.Data;
@@ -24,6 +23,47 @@ namespace LgEspecificacoes
             // When no language is given, the inherited default language id is used.
             this.IdIdioma = idIdioma.HasValue ? idIdioma.Value : IdiomaPadraoId;
             return this;
+        }
+
+        public override IQueryable<DepartamentoComEmpresa> Where(IQueryable<Departamento> query)
+        {
+            IQueryable<T_DepartamentoTraducao> traducaoDepartamentoQuery = Get<T_DepartamentoTraducao>();
+            IQueryable<EmpresaTraducao> empresaTraducaoQuery = Get<EmpresaTraducao>();
+
+            // The parent's name is a left join narrowed to the language first, so a root department (IdPai null) is still found.
+            return query
+                    .Where(x => x.Id == this.IdDepartamento)
+                    .Join(
+                        traducaoDepartamentoQuery,
+                        _entidade => _entidade.Id,
+                        _traducao => _traducao.IdDepartamento,
+                        (departamento, traducao) => new { departamento, traducao }
+                     )
+                     .Join(
+                        empresaTraducaoQuery,
+                        _entidade => _entidade.departamento.IdEmpresa,
+                        _traducao => _traducao.IdEmpresa,
+                        (entidade, traducaoEmpresa) => new { entidade, traducaoEmpresa }
+                    )
+                    .GroupJoin(
+                        traducaoDepartamentoQuery.Where(_traducaoPai => _traducaoPai.IdIdioma == this.IdIdioma),
+                        _entidade => _entidade.entidade.departamento.IdPai,
+                        _traducaoPai => _traducaoPai.IdDepartamento,
+                        (entidade, traducoesPai) => new { entidade.entidade, entidade.traducaoEmpresa, traducoesPai }
+                    )
+                    .SelectMany(x => x.traducoesPai.DefaultIfEmpty(), (x, traducaoPai) => new { x.entidade, x.traducaoEmpresa, traducaoPai })
+                    .Where(x => x.entidade.traducao.IdIdioma == this.IdIdioma && x.traducaoEmpresa.IdIdioma == this.IdIdioma)
+                    .Select(x => new DepartamentoComEmpresa
+                    {
+                        Id = x.entidade.departamento.Id,
+                        Nome = x.entidade.traducao.Nome,
+                        EmpresaId = x.entidade.departamento.IdEmpresa,
+                        EmpresaNome = x.traducaoEmpresa.Nome,
+                        IdPai = x.entidade.departamento.IdPai,
+                        DepartamentoPai = x.traducaoPai.Nome,
+                        Hierarquia = x.entidade.departamento.Hierarquia,
+                        Identificador = x.entidade.departamento.IdentificadorCliente ?? ""
+                    });
         }
 
         public override IOrderedQueryable<DepartamentoComEmpresa> Order(IQueryable<DepartamentoComEmpresa> query)

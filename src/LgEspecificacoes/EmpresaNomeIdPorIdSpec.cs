@@ -1,7 +1,6 @@
 namespace LgEspecificacoes
 {
-    using Lg.Arquitetura.Specifications;
-    using Lg.Core.DTOs.Lg;
+    using Selsalio.Arquitetura.Specifications;
     using LgModel;
     using LgVModel;
     using System.Data;

@@ -1,5 +1,4 @@
 using System.Linq;
-using br.ixvanor.produto.core.infra.especificacoes;
 using selsalio.infraestrutura.especificacoes;
 using LgEnumeradores;
 using LgModel;

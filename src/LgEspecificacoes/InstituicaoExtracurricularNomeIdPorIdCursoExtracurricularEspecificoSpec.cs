@@ -1,6 +1,6 @@
 namespace LgEspecificacoes
 {
-    using Lg.Arquitetura.Specifications;
+    using Selsalio.Arquitetura.Specifications;
     using LgModel;
     using LgVModel;
     using System.Data;

@@ -1,7 +1,6 @@
 namespace LgEspecificacoes
 {
-    using Lg.Arquitetura.Specifications;
-    using Lg.Core.DTOs.Lg;
+    using Selsalio.Arquitetura.Specifications;
     using LgModel;
     using LgVModel;
     using System.Data;
@@ -20,6 +19,39 @@ namespace LgEspecificacoes
             IdNivelDeCargo = id;
             IdIdioma = idIdioma.HasValue ? idIdioma.Value : IdiomaPadraoId;
             return this;
+        }
+
+        public override IQueryable<PrioridadeNomeIdEmpresa> Where(IQueryable<NivelDeCargo> query)
+        {
+            var traducoes = Get<T_NivelDeCargoTraducao>();
+            var empresasTraducoes = Get<EmpresaTraducao>();
+
+            // Name and company name both in the stored language.
+            var query_cargo_nivel =
+                from entidade in query
+                join traducao in traducoes on entidade.Id equals traducao.IdEmpresaCargoNivel
+                join traducaoEmpresa in empresasTraducoes on entidade.IdEmpresa equals traducaoEmpresa.IdEmpresa
+                where entidade.Id == IdNivelDeCargo && traducao.IdIdioma == IdIdioma && traducaoEmpresa.IdIdioma == IdIdioma
+                select new
+                {
+                    nivelCargo = entidade,
+                    traducao,
+                    traducaoEmpresa
+                };
+
+            return
+                query_cargo_nivel.Select
+                (
+                    x => new PrioridadeNomeIdEmpresa()
+                    {
+                        Id = x.nivelCargo.Id,
+                        Nome = x.traducao.Nome,
+                        EmpresaId = x.nivelCargo.IdEmpresa.Value,
+                        EmpresaNome = x.traducaoEmpresa.Nome,
+                        Identificador = x.nivelCargo.IdentificadorCliente ?? "",
+                        Prioridade = x.nivelCargo.Prioridade
+                    }
+                );
         }
 
         public override IOrderedQueryable<PrioridadeNomeIdEmpresa> Order(IQueryable<PrioridadeNomeIdEmpresa> query)

@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Dominio;
 using LgModel;
 using LgVModel;
 using selsalio.infraestrutura.especificacoes;

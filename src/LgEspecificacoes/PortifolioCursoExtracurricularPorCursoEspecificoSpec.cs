@@ -1,4 +1,3 @@
-using Selsalio.Arquitetura.Infraestrutura.Especificacoes;
 using LgModel;
 using selsalio.infraestrutura.especificacoes;
 using System.Linq;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Linq.Expressions;
-using Lg.Arquitetura.Specifications;
+using Selsalio.Arquitetura.Specifications;
 using LgModel;
 using LgVModel;
 

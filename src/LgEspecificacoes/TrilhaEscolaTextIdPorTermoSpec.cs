@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Linq.Expressions;
-using LgEnumeradores.ExtensionMethods;
 using LgModel;
 using LgVModel;
 using selsalio.infraestrutura.especificacoes;

@@ -1,6 +1,5 @@
 using Selsalio.Arquitetura.Specifications;
 using LgEnumeradores;
-using LgEspecificacoes.Extensions;
 using LgModel;
 using LgVModel;
 using System.Linq;

@@ -1,6 +1,4 @@
-using Selsalio.Arquitetura.Infraestrutura.Especificacoes;
 using LgEntidades;
-using LgEntidades.ExtensionMethods;
 using LgModel;
 using selsalio.infraestrutura.especificacoes;
 using System;

@@ -33,7 +33,7 @@ namespace LgInfraConfiguracao {
 
             container.Register(Classes.FromThisAssembly().BasedOn<IController>().LifestylePerWebRequest());
 
-            container.Register(Classes.FromThisAssembly().Pick().WithService.DefaultInterfaces().LifestylePerWebRequest());
+            container.Register(Classes.FromThisAssembly().Where(tipo => !typeof(IController).IsAssignableFrom(tipo)).WithService.DefaultInterfaces().LifestylePerWebRequest());
             #endregion
 
         }

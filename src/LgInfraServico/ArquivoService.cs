@@ -10,7 +10,6 @@ using Selsalio.Arquitetura.Model;
 using Selsalio.Arquitetura.Services;
 using LgEntidades;
 using LgEspecificacoes;
-using LgInfraServico.ModelCms;
 using LgModel;
 using LgUtilitarios;
 using selsalio.infraestrutura.especificacoes;

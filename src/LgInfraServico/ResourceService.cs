@@ -1,12 +1,10 @@
 using Selsalio.Arquitetura.Services;
-using LgInfraServico.ModelCms;
 using LgModel;
 using System.Collections.Generic;
 using System.Linq;
 using LgEntidades;
 using LgEspecificacoes;
 using LgUtilitarios;
-using LgModelo;
 using System.Web;
 using LgUtil;
 using Selsalio.Arquitetura.Model;

@@ -4,9 +4,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 using LgVModel;
-using br.ixvanor.produto.core.dominio.Aplicacao.Servicos;
-using br.ixvanor.produto.core.infra.Aplicacao.Servicos;
-using br.ixvanor.produto.core.infra.Core.FabricaDeNegocio;
 
 namespace LgModel
 {

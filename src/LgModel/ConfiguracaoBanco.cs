@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Lg.Arquitetura.Attributes;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Web;

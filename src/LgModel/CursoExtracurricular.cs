@@ -1,8 +1,7 @@
 using Selsalio.Arquitetura.Model;
-using Selsalio.Core;
 using Newtonsoft.Json;
 using System.ComponentModel.DataAnnotations.Schema;
-using static LgEnumeradores;
+using LgEnumeradores;
 
 namespace LgModel
 {

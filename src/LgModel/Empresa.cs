@@ -1,7 +1,7 @@
 using System;
 using System.Web;
 
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using System.ComponentModel.DataAnnotations.Schema;
 using Newtonsoft.Json;
 
@@ -11,7 +11,7 @@ namespace LgModel
     /// No Table attribute, so the table name comes from the Entity Framework convention for the
     /// class name.
     /// </summary>
-    public class Empresa : LgIdEntity
+    public class Empresa : LgIdEntity, br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces.IEmpresa
     {
         [JsonProperty("identificador_cliente")]
         [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]

@@ -1,5 +1,4 @@
 using Selsalio.Arquitetura.Model;
-using br.ixvanor.produto.core.dominio.Core.Enumerador;
 using System.ComponentModel.DataAnnotations;
 using System.Diagnostics.CodeAnalysis;
 using Newtonsoft.Json;

@@ -1,6 +1,5 @@
 namespace LgModel
 {
-    using Selsalio.Arquitetura.Model.Interface;
 
     /// <summary>
     /// Has no table attribute or base entity type, so it is only a JSON shape with a capitalised

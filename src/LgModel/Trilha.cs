@@ -7,7 +7,7 @@ namespace LgModel
   /// <summary>
   /// Rpresenta uma trilha, derivada de 'LgIdEntity'.
   /// </summary>
-  public class Trilha : LgIdEntity
+  public class Trilha : LgIdEntity, br.ixvanor.produto.core.dominio.Produtos.LMS.Entidades.Interfaces.ITrilha
   {
     /// <summary>
     /// Status do tipo de treinamento (Presencial / a distância)

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Web;
 

@@ -1,19 +1,19 @@
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Web;
-using br.ixvanor.produto.core.dominio.Core.Entidades;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
 
 namespace LgModel
 {
     [Table("Usuario")]
     [System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-    public class Usuario : LgEntity
+    public class Usuario : LgEntity, br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces.IUsuario
     {
         public Usuario() { }
+        [NotMapped] public int Id => IdPessoa;
 
         [Key]
         public int IdPessoa { get; set; }

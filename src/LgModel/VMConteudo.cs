@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using static LgEnumeradores;
+using LgEnumeradores;
 
 namespace LgModel
 {

@@ -1,10 +1,7 @@
-using Selsalio.Arquitetura.Exceptions.Util;
 using Selsalio.Arquitetura.Factory;
 using Selsalio.Arquitetura.Services;
 using Selsalio.Arquitetura.Specifications;
 using LgEspecificacoes;
-using LgEspecificacoes.Produto;
-using LgInfraestrutura.StaticHandlers;
 using LgModel;
 using LgUtil;
 using LgValidation;
@@ -14,20 +11,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Security.Claims;
 using System.Web;
-using br.ixvanor.produto.core.contrato.Usuario.Autenticacao;
 using System.Data;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Arquivos;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Linguagem;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Usuario;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Usuario.Documentos;
 using ClosedXML.Excel;
 using System.IO;
 using LgConstantes;
 using Selsalio.Arquitetura.Extensions;
 using Selsalio.Arquitetura.Util;
-using br.ixvanor.produto.core.enumeradores.Core.ObjetosValor.Linguagem;
-using br.ixvanor.produto.lms.dominio.Certificado;
-using LgEspecificacoes.LMS.Certificado;
 
 namespace LgService
 {

@@ -6,7 +6,6 @@ using LgValidation;
 using LgVModel;
 using System;
 using Selsalio.Arquitetura.Extensions;
-using br.ixvanor.produto.core.enumerador;
 
 namespace LgService
 {

@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using LgStatic;
 using Selsalio.Arquitetura.Extensions;
 using Selsalio.Arquitetura.Specifications;
-using br.ixvanor.produto.core.dominio.Core.Entidades;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
-using br.ixvanor.produto.core.enumerador;
 
 namespace LgService
 {

@@ -2,6 +2,7 @@ using br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces;
 using Dapper;
 using Selsalio.Arquitetura.Interfaces;
 using Selsalio.Arquitetura.Model;
+using Selsalio.Arquitetura.Specifications;
 using Selsalio.Arquitetura.Validation;
 using LgEntidades;
 using LgEnumeradores;

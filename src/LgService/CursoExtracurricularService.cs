@@ -1,14 +1,9 @@
 using System.Linq;
 using System.Collections.Generic;
-using Selsalio.Arquitetura.Service;
 using Selsalio.Arquitetura.Specifications;
 using Selsalio.Arquitetura.Validation;
-using br.ixvanor.produto.core.dominio.Core.Entidades;
-using br.ixvanor.produto.lms.dominio.Model;
 using Selsalio.Arquitetura.Model;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
-using br.ixvanor.produto.core.dominio.Core.Services;
-using br.ixvanor.produto.lms.dominio.Enum;
 using LgUtilitarios;
 using System;
 using Selsalio.Arquitetura.Extensions;

@@ -1,15 +1,10 @@
 using System.Linq;
 using System.Collections.Generic;
-using Selsalio.Arquitetura.Service;
 using Selsalio.Arquitetura.Specifications;
 using Selsalio.Arquitetura.Validation;
-using br.ixvanor.produto.core.dominio.Core.Entidades;
-using br.ixvanor.produto.lms.dominio.Model;
 using Selsalio.Arquitetura.Model;
 using Selsalio.Arquitetura.Extensions;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
-using br.ixvanor.produto.core.dominio.Core.Services;
-using br.ixvanor.produto.lms.dominio.Enum;
 using System;
 using LgEspecificacoes;
 

@@ -41,7 +41,7 @@ namespace LgService
             {
 
                 // Status Nenhum is passed so that users of any status are included.
-                participantes = UsuarioService.Listagem(idUsuarios: listaIdUsuarios, exibirCelularString: true, status: EnumTipoStatus.Nenhum, pagination: pagination);
+                participantes = UsuarioService.Listagem(idEsperado: listaIdUsuarios, somenteAtivos: false, status: EnumTipoStatus.Nenhum, pagination: pagination);
             }
 
 

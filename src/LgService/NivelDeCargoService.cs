@@ -7,7 +7,6 @@ using LgModel;
 using LgValidation;
 using LgVModel;
 using System;
-using LgStatic = LgUtil.StaticFor;
 
 namespace LgService
 {

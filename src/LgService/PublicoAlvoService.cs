@@ -594,9 +594,8 @@ namespace LgService
                 {
                     SeletorService.Execute(
                         publicoAlvo.Id,
-                        verificarTimeout: false,
-                        executaOperacaoAssincrona: false,
-                        idConteudo: parametros.IdDoConteudo,
+                        deveManterVisibilidade: false,
+                        IdConteudo: parametros.IdDoConteudo,
                         tipoConteudo: parametros.TipoDeConteudo);
 
                     GravarUsuariosTrilha(publicoAlvo, parametros.IdDoConteudo, parametros.TipoDeConteudo);
@@ -2042,9 +2041,8 @@ namespace LgService
 
                 var resultadoExecucao = SeletorService.Execute(
                     publicoAlvo.Id,
-                    verificarTimeout: deveManterVisibilidade,
-                    executaOperacaoAssincrona: false,
-                    idConteudo: publicoAlvo.ConteudoId,
+                    deveManterVisibilidade: deveManterVisibilidade,
+                    IdConteudo: publicoAlvo.ConteudoId,
                     tipoConteudo: publicoAlvo.TipoDeConteudo);
 
                 // A result of 0 means the selector did nothing, so no linked reprocessing or audit
@@ -2133,9 +2131,8 @@ namespace LgService
 
                 var resultadoExecucao = SeletorService.Execute(
                     publicoAlvo.Id,
-                    verificarTimeout: deveManterVisibilidade,
-                    executaOperacaoAssincrona: false,
-                    idConteudo: publicoAlvo.ConteudoId,
+                    deveManterVisibilidade: deveManterVisibilidade,
+                    IdConteudo: publicoAlvo.ConteudoId,
                     tipoConteudo: publicoAlvo.TipoDeConteudo);
 
                 if (resultadoExecucao != 0)

@@ -9,7 +9,6 @@ using LgVModel;
 using LgEspecificacoes;
 using LgSpecification;
 using LgInfraServico;
-using LgDataAccess.Repository.Impl;
 using Dapper;
 using System.Collections.Generic;
 using System.Configuration;
@@ -17,9 +16,6 @@ using System.Data.SqlClient;
 using System.Diagnostics.CodeAnalysis;
 using Selsalio.Arquitetura.Interfaces;
 using LgEntidades;
-using LgLog;
-using LgAbstractServices;
-using Selsalio.Arquitetura.Enumerations;
 namespace LgService
 {
     public class SeletorDePessoasPublicoAlvoService : TransactionalService
@@ -204,7 +200,7 @@ namespace LgService
                     if (!testeMockado &&
                         usuariosAtualmenteNoPublico.Any())
                     {
-                        IEnumerable<long> idsRegistrosParaFinalizar = usuariosAtualmenteNoPublico.Select(registro => registro.Id);
+                        IEnumerable<long> idsParaFinalizar = usuariosAtualmenteNoPublico.Select(registro => registro.Id);
 
 
                         // Memberships with SeguirVisibilidade and a grace period are also passed
@@ -212,7 +208,7 @@ namespace LgService
                         // above.
                         IEnumerable<long> idsRegistrosParaFinalizarComVisibilidade = usuariosAtualmenteNoPublico.Where(upa => upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())
                                                                                                                  .Select(upa => upa.Id);
-                        this.UsuarioPublicoAlvoService.AdicionarUsuariosTemporarioBulkDapper(idsRegistrosParaFinalizar, idPublicoAlvo, "Finalizar", idFila);
+                        this.UsuarioPublicoAlvoService.AdicionarUsuariosTemporarioBulkDapper(idsParaFinalizar, idPublicoAlvo, "Finalizar", idFila);
                         this.UsuarioPublicoAlvoService.FinalizarUsuariosComTabelaTemporarioDapper(idFila, idPublicoAlvo);
 
                         this.UsuarioPublicoAlvoService.FinalizarUsuariosSeguirVisibilidadeInt64(idsRegistrosParaFinalizarComVisibilidade, 0);
@@ -245,7 +241,7 @@ namespace LgService
                                 .Where(c => c.regra.Valor.Equals(c.selecionado.IdPessoa.ToString()))
                                 .Select(c => c.regra);
 
-                IEnumerable<VModelUsuarioPublicoAlvo> usuariosAtualmenteNoPublico = ObterUsuariosPublicoAlvo(publicoAlvoHierarquia);
+                IEnumerable<VModelUsuarioPublicoAlvo> usuariosNoPublico = ObterUsuariosPublicoAlvo(publicoAlvoHierarquia);
 
                 List<int> idsAdicionar = new List<int>();
                 List<int> listaDeUsuarioAExcluir_idsUsuario = new List<int>();
@@ -257,7 +253,7 @@ namespace LgService
                 // listaDeUsuarioAExcluir_idsUsuario here. Its last list receives the
                 // UsuarioPublicoAlvo row ids, which land in idUsuarioPublicoAlvoAExcluir.
                 DeParaDosUsuarios(regrasUsuarioEspecificoAIncluir.Select(regra => Int32.Parse(regra.Valor)).ToList(),
-                                  usuariosAtualmenteNoPublico,
+                                  usuariosNoPublico,
                                   listaUsuariosSelecionadosParaOPublicoAlvo,
                                   idsAdicionar,
                                   listaDeUsuarioAExcluir_idsUsuario,
@@ -269,7 +265,7 @@ namespace LgService
 
                 // Removed members who follow visibility and have a grace period. Their rows are
                 // handled by the visibility-aware finalizer instead of the plain finalizer.
-                var usuariosSeguirVisibilidadeIdAuxiliar = usuariosAtualmenteNoPublico.Where(upa => listaDeUsuarioAExcluir_idsUsuario.Contains(upa.IdUsuario) && upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())
+                var usuariosSeguirVisibilidadeIdAuxiliar = usuariosNoPublico.Where(upa => listaDeUsuarioAExcluir_idsUsuario.Contains(upa.IdUsuario) && upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())
                                                                     .Select(upa => new { upa.Id, upa.IdUsuario });
 
                 // Removed person ids minus those grace-period members. This count is added to

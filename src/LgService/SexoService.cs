@@ -14,7 +14,6 @@ using LgEnumeradores;
 using Selsalio.Arquitetura.Interfaces;
 using Selsalio.Arquitetura.Extensions;
 
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Usuario.Documentos;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
 
 namespace LgService

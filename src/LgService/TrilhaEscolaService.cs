@@ -15,15 +15,9 @@ using ClosedXML.Excel;
 using Selsalio.Arquitetura.Interfaces;
 using Selsalio.Arquitetura.Extensions;
 using Newtonsoft.Json;
-using br.ixvanor.produto.core.contrato.Enum;
 
-using br.ixvanor.core.contrato.util;
-using br.ixvanor.produto.core.enumerador.Produto;
 using LgVModel;
-using br.ixvanor.produto.lms.contrato.Enum;
-using LgInfraestrutura.StaticHandlers;
 
-using LgService.BancoDeQuestoes;
 
 namespace LgService
 {

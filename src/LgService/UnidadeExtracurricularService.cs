@@ -14,7 +14,6 @@ using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
 using static LgEnumeradores.Enumeradores;
 using Selsalio.Arquitetura.Model;
 using ClosedXML.Excel;
-using Selsalio.Arquitetura.Contracts;
 using Selsalio.Arquitetura.Extensions;
 using Newtonsoft.Json;
 using LgVModel;

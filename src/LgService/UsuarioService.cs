@@ -15,15 +15,9 @@ using LgConstantes;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
 using static LgEnumeradores.Enumeradores;
 using LgInfraServico;
-using LgInfraestrutura.StaticHandlers;
 using static LgConstantes.ConstMensagems;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Arquivos;
 using System.Web;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Linguagem;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Usuario;
-using br.ixvanor.produto.core.dominio.Core.ObjetosValor.Usuario.Documentos;
 using ClosedXML.Excel;
-using br.ixvanor.produto.core.enumeradores.Core.ObjetosValor.Linguagem;
 
 namespace LgService
 {

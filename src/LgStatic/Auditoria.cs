@@ -1,4 +1,3 @@
-using br.ixvanor.produto.core.infra.Core.Servicos;
 using LgFabricas;
 using br.ixvanor.produto.core.dominio.Core.Servicos;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;

@@ -1,4 +1,3 @@
-using LgSeguranca;
 using Microsoft.IdentityModel.Tokens;
 using System;
 using System.Security.Claims;
@@ -8,7 +7,6 @@ using System.IdentityModel.Tokens.Jwt;
 using System.IdentityModel;
 using System.IdentityModel.Protocols.WSTrust;
 using LgUtilitarios;
-using LgEntidadesNegocio;
 
 namespace LgUtil
 {

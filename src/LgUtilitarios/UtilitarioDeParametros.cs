@@ -54,7 +54,7 @@ namespace LgUtilitarios
         /// with ",", the result is [3,5].
         /// </summary>
         public static IEnumerable<int> ObterIds(
-            this string texto, string separador)
+            this string texto, string separador = ",")
         {
             var ids = new List<int>();
 

@@ -1,12 +1,7 @@
-using Selsalio.Arquitetura;
 using LgVModel;
 using LgFabricas;
 using Newtonsoft.Json;
-using br.ixvanor.produto.core.dominio.Core.Modelo;
 using br.ixvanor.produto.core.dominio.Core.Servicos;
-using br.ixvanor.produto.core.infra.Core.Servicos;
-using br.ixvanor.produto.core.contrato.Core.Sistema;
-using br.ixvanor.produto.core.infra.Core.FabricaDeNegocio;
 
 namespace LgVModel
 {

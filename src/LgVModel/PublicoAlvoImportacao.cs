@@ -1,4 +1,4 @@
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using System.Web;
 
 namespace LgVModel

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Lg.Arquitetura.Enums;
 using System.Collections.Generic;
 using LgEnumeradores;
 

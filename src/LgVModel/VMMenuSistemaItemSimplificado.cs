@@ -1,6 +1,5 @@
 using LgEnumeradores;
 using LgModel;
-using Lg.Arquitetura.Attribute;
 
 namespace LgVModel
 {

@@ -7,7 +7,6 @@ using Selsalio.Arquitetura.Validation;
 using Selsalio.Arquitetura.Exceptions.ValidationException;
 using Selsalio.Arquitetura.Extensions;
 using System.Linq;
-using Selsalio.ModelEnumeradores;
 using LgEntidades;
 
 namespace LgValidation

@@ -1,4 +1,4 @@
-using Lg.Arquitetura.Specifications;
+using Selsalio.Arquitetura.Specifications;
 using System.Linq;
 using System.Linq.Expressions;
 using LgEntidades;

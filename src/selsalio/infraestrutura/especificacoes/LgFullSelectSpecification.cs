@@ -1,5 +1,5 @@
-using Lg.Arquitetura.Model;
-using Lg.Arquitetura.Specifications;
+using Selsalio.Arquitetura.Model;
+using Selsalio.Arquitetura.Specifications;
 using LgEntidades;
 using System;
 using System.Globalization;

@@ -1,4 +1,4 @@
-using Lg.Arquitetura.Specifications;
+using Selsalio.Arquitetura.Specifications;
 using LgEntidades;
 using System;
 using System.Linq;

@@ -1,7 +1,6 @@
 using LgModel;
 using System.Linq.Expressions;
 using System.Linq;
-using Lg.Arquitetura.Extensions;
 
 namespace selsalio.infraestrutura.Escopos.LevantamentoNecessidade
 {

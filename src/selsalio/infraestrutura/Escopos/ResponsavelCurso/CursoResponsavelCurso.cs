@@ -1,6 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using Newtonsoft.Json;
 
 namespace selsalio.infraestrutura.Escopos.ResponsavelCurso

@@ -1,5 +1,4 @@
-using Lg.Arquitetura.Extensions;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using selsalio.infraestrutura.especificacoes;
 using LgModel;
 using System;

@@ -1,4 +1,3 @@
-using br.ixvanor.produto.core.dominio.Core.Entidades;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
 using br.ixvanor.produto.core.infra.Web.Security.Authentication;
 using Microsoft.Owin.Security;

@@ -1,15 +1,13 @@
-using Lg.Arquitetura.Extensions;
 using LgImportacao;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using selsalio.infraestrutura.Escopos.ResponsavelCurso.Importacao;
-using LgImportacao.Interfaces;
-using Lg.Arquitetura.Model;
+using Selsalio.Arquitetura.Model;
 using selsalio.infraestrutura.Escopos.usuario;
 using selsalio.infraestrutura.Escopos.curso;
 using LgService;
-using Lg.Arquitetura.Factory;
+using Selsalio.Arquitetura.Factory;
 
 namespace selsalio.infraestrutura.Escopos.ResponsavelCurso.Conversores
 {

@@ -1,4 +1,4 @@
-using Lg.Arquitetura.Exceptions.ValidationException;
+using Selsalio.Arquitetura.Exceptions.ValidationException;
 using selsalio.infraestrutura.Escopos.ResponsavelCurso.Importacao;
 using LgImportacao;
 using System.Collections.Generic;

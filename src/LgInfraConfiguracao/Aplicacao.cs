@@ -1,0 +1,59 @@
+using System;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
+using Castle.MicroKernel.Lifestyle;
+using Castle.Windsor;
+using selsalio.infraestrutura.Filtros;
+
+namespace LgInfraConfiguracao
+{
+    /// <summary>
+    /// O início do programa: cria o container do Windsor, inicializa a área e entrega ao MVC os
+    /// controladores resolvidos pelo container.
+    /// </summary>
+    public class Aplicacao : HttpApplication
+    {
+        protected void Application_Start()
+        {
+            var container = new WindsorContainer();
+            Setup.Inicializar(container);
+            AreaRegistration.RegisterAllAreas();
+            ControllerBuilder.Current.SetControllerFactory(new FabricaDeControladores(container));
+        }
+
+        protected void Application_EndRequest()
+        {
+            Selsalio.Arquitetura.Factory.ServiceFactory.EncerrePedido(new HttpContextWrapper(Context));
+            WebRequestScope.Encerrar();
+        }
+    }
+
+    /// <summary>
+    /// Resolve os controladores no container e instala neles o invocador que lê corpos JSON.
+    /// </summary>
+    public class FabricaDeControladores : DefaultControllerFactory
+    {
+        private readonly IWindsorContainer container;
+
+        public FabricaDeControladores(IWindsorContainer container)
+        {
+            this.container = container;
+        }
+
+        protected override IController GetControllerInstance(RequestContext requestContext, Type controllerType)
+        {
+            if (controllerType == null)
+                throw new HttpException(404, "Controlador não encontrado: " + requestContext.HttpContext.Request.Path);
+            var controlador = (IController)container.Resolve(controllerType);
+            if (controlador is Controller mvc)
+                mvc.ActionInvoker = new LgNewtonsoftDeserializationActionInvoker();
+            return controlador;
+        }
+
+        public override void ReleaseController(IController controller)
+        {
+            container.Release(controller);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace br.ixvanor.produto.core.dominio.Core.Servicos.ConfiguracaoProduto
+{
+    /// <summary>
+    /// Settings of mandatory learning paths (resolved through FabricaDeServicosPorInterface).
+    /// </summary>
+    public interface IServicoConfiguracoesTrilhaMandatoria
+    {
+        bool PodeInserirComunicadoDeAlteracaoConteudos();
+    }
+}

@@ -1,0 +1,10 @@
+namespace br.ixvanor.produto.lms.dominio.Servicos
+{
+    /// <summary>
+    /// Alerts (resolved through FabricaDeServicosPorInterface).
+    /// </summary>
+    public interface IServicoAlerta
+    {
+        void PreparaReprovacaoPorPrazo();
+    }
+}

@@ -1,0 +1,1 @@
+<%@ Application Inherits="LgInfraConfiguracao.Aplicacao" Language="C#" %>
