@@ -69,6 +69,21 @@ namespace Selsalio.Arquitetura.Specifications
 
         public static Expression Reescreva(Expression expression) => new ReescritorDeConsulta().Visit(expression);
 
+        /// <summary>
+        /// lista.Any(item => x.Campo == item), sobre uma lista da memória, vira lista.Contains(x.Campo):
+        /// o EF a traduz por IN em vez de uma união de linhas que o SQLite não consegue aninhar.
+        /// </summary>
+        private static Expression ComoContains(Expression lista, LambdaExpression predicado)
+        {
+            if (predicado == null || !(predicado.Body is BinaryExpression igual) || igual.NodeType != ExpressionType.Equal || new BuscaDeParametros().Usa(lista))
+                return null;
+            var item = predicado.Parameters[0];
+            var outro = igual.Left == item ? igual.Right : igual.Right == item ? igual.Left : null;
+            if (outro == null || new BuscaDeParametros(item).Usa(outro))
+                return null;
+            return Expression.Call(typeof(Enumerable), nameof(Enumerable.Contains), new[] { item.Type }, lista, outro);
+        }
+
         protected override Expression VisitMethodCall(MethodCallExpression node)
         {
             var metodo = node.Method;
@@ -82,7 +97,39 @@ namespace Selsalio.Arquitetura.Specifications
             }
             if (metodo == PatIndexDoSqlServer)
                 return Expression.Call(PatIndexDoBanco, Visit(node.Arguments[0]), Visit(node.Arguments[1]));
+            if (metodo.DeclaringType == typeof(Enumerable) && metodo.Name == nameof(Enumerable.Any) && node.Arguments.Count == 2)
+            {
+                var contem = ComoContains(node.Arguments[0], Visit(node.Arguments[1]) as LambdaExpression);
+                if (contem != null)
+                    return contem;
+            }
             return base.VisitMethodCall(node);
+        }
+    }
+
+    /// <summary>
+    /// Diz se uma expressão usa algum parâmetro de lambda (ou o parâmetro dado).
+    /// </summary>
+    internal class BuscaDeParametros : ExpressionVisitor
+    {
+        private readonly ParameterExpression parametro;
+        private bool usa;
+
+        public BuscaDeParametros(ParameterExpression parametro = null)
+        {
+            this.parametro = parametro;
+        }
+
+        public bool Usa(Expression expressao)
+        {
+            Visit(expressao);
+            return usa;
+        }
+
+        protected override Expression VisitParameter(ParameterExpression node)
+        {
+            usa |= parametro == null || node == parametro;
+            return node;
         }
     }
 

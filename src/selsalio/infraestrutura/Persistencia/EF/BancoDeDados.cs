@@ -4,6 +4,7 @@
 // missing, and registers on every opened connection the SQL Server functions that EF6's SQLite
 // SQL and the T-SQL translation call (see shared/ARCHITECTURE.md).
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
@@ -122,8 +123,7 @@ namespace selsalio.infraestrutura.Persistencia.EF
 
             var inicio = 0;
             while (inicio < pattern.Length && pattern[inicio] == '%') inicio++;
-            var regex = new Regex("^(?:" + ConverterPadraoLike(pattern.Substring(inicio), true) + ")$",
-                RegexOptions.IgnoreCase | RegexOptions.CultureInvariant | RegexOptions.Singleline);
+            var regex = RegexDoPadrao(pattern.Substring(inicio));
 
             if (inicio == 0)
                 return regex.IsMatch(text) ? 1 : 0;
@@ -257,12 +257,17 @@ namespace selsalio.infraestrutura.Persistencia.EF
             // T-SQL GETDATE(): local time, written as System.Data.SQLite writes a DateTime.
             yield return Escalar("GETDATE", 0, a => Data(DateTime.Now));
             yield return Escalar("GETUTCDATE", 0, a => Data(DateTime.UtcNow));
+            // EF's DateTime.Now (see ConfiguracaoDoEF): the provider turns a call named GETDATE into UTC.
+            yield return Escalar("LOCAL_NOW", 0, a => Data(DateTime.Now));
             yield return Escalar("PATINDEX", 2, a => Nulo(a[0]) || Nulo(a[1])
                 ? (object)DBNull.Value
                 : PatIndex(Convert.ToString(a[0], CultureInfo.InvariantCulture), Convert.ToString(a[1], CultureInfo.InvariantCulture)));
             // SQL Server's CHARINDEX(find, text[, start]): 1-based, 0 when absent, case ignored.
             yield return Escalar("CHARINDEX", 2, a => CharIndex(a, 1));
             yield return Escalar("CHARINDEX", 3, a => CharIndex(a, Nulo(a[2]) ? 1 : Convert.ToInt32(a[2])));
+            // Casts to text in EF queries (x.ToString()); see ConfiguracaoDoEF.
+            yield return Escalar("TO_TEXT", 1, a => Nulo(a[0]) ? (object)DBNull.Value
+                : a[0] is byte[] bytes ? Encoding.UTF8.GetString(bytes) : Convert.ToString(a[0], CultureInfo.InvariantCulture));
             // EF's EndsWith: CHARINDEX(Reverse(x), Reverse(column)) = 1.
             yield return Escalar("Reverse", 1, a => Nulo(a[0]) ? (object)DBNull.Value
                 : new string(Convert.ToString(a[0], CultureInfo.InvariantCulture).Reverse().ToArray()));
@@ -359,8 +364,18 @@ namespace selsalio.infraestrutura.Persistencia.EF
             return json.Append(']').ToString();
         }
 
+        // PATINDEX runs once per row with the same pattern: its regex is kept.
+        private static readonly ConcurrentDictionary<string, Regex> Padroes = new ConcurrentDictionary<string, Regex>();
+
+        private static Regex RegexDoPadrao(string padrao)
+        {
+            if (Padroes.Count > 500) Padroes.Clear();
+            return Padroes.GetOrAdd(padrao, p => new Regex("^(?:" + ConverterPadraoLike(p) + ")$",
+                RegexOptions.IgnoreCase | RegexOptions.CultureInvariant | RegexOptions.Singleline));
+        }
+
         /// <summary>SQL Server LIKE pattern to .NET regex ('%', '_', '[...]' sets).</summary>
-        private static string ConverterPadraoLike(string padrao, bool conjuntos)
+        private static string ConverterPadraoLike(string padrao)
         {
             var regex = new StringBuilder();
             for (var i = 0; i < padrao.Length; i++)
@@ -368,7 +383,8 @@ namespace selsalio.infraestrutura.Persistencia.EF
                 var c = padrao[i];
                 if (c == '%') regex.Append(".*");
                 else if (c == '_') regex.Append('.');
-                else if (c == '[' && conjuntos && padrao.IndexOf(']', i + 1) > i + 1)
+                else if (c == '[' && padrao.IndexOf(']', i + 1) > i + 1
+                         && padrao.Substring(i + 1, padrao.IndexOf(']', i + 1) - i - 1) != "^")
                 {
                     var fim = padrao.IndexOf(']', i + 1);
                     var conteudo = padrao.Substring(i + 1, fim - i - 1);

@@ -1,0 +1,140 @@
+using System;
+using System.Collections;
+using System.Collections.Specialized;
+using System.IO;
+using System.Security.Principal;
+using System.Text;
+using System.Web;
+using System.Web.Mvc;
+
+namespace Infra.Tests.Apoio
+{
+    /// <summary>
+    /// Um pedido HTTP em memória, com o que o MVC e os filtros do programa leem dele.
+    /// </summary>
+    public class ContextoDeTeste : HttpContextBase
+    {
+        private readonly Hashtable itens = new Hashtable();
+
+        public ContextoDeTeste(RequisicaoDeTeste requisicao)
+        {
+            Request = requisicao;
+        }
+
+        public override HttpRequestBase Request { get; }
+        public override HttpResponseBase Response { get; } = new RespostaDeTeste();
+        public override IDictionary Items => itens;
+        public override IPrincipal User { get; set; }
+        public override bool IsCustomErrorEnabled => false;
+        public override HttpApplication ApplicationInstance { get; set; } = new HttpApplication();
+        public override HttpServerUtilityBase Server { get; } = new ServidorDeTeste();
+        public override HttpSessionStateBase Session => null;
+    }
+
+    public class RequisicaoDeTeste : HttpRequestBase
+    {
+        private readonly NameValueCollection parametros = new NameValueCollection();
+
+        public RequisicaoDeTeste(string metodo, string url, NameValueCollection consulta, NameValueCollection formulario, string json)
+        {
+            HttpMethod = metodo;
+            Url = new Uri(url);
+            QueryString = consulta;
+            Form = formulario;
+            parametros.Add(consulta);
+            parametros.Add(formulario);
+            if (json != null)
+            {
+                ContentType = "application/json";
+                InputStream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+            }
+        }
+
+        public override string HttpMethod { get; }
+        public override Uri Url { get; }
+        public override string ApplicationPath => "/";
+        public override string AppRelativeCurrentExecutionFilePath => "~" + Url.AbsolutePath;
+        public override string PathInfo => "";
+        public override NameValueCollection QueryString { get; }
+        public override NameValueCollection Form { get; }
+        public override NameValueCollection Params => parametros;
+        public override NameValueCollection Headers { get; } = new NameValueCollection();
+        public override NameValueCollection ServerVariables { get; } = new NameValueCollection();
+        public override string this[string key] => parametros[key];
+        public override string ContentType { get; set; } = "application/x-www-form-urlencoded";
+        public override Stream InputStream { get; } = new MemoryStream();
+        public override HttpCookieCollection Cookies { get; } = new HttpCookieCollection();
+        public override HttpFileCollectionBase Files { get; } = new ArquivosDeTeste();
+        public override UnvalidatedRequestValuesBase Unvalidated => new ValoresDeTeste(this);
+        public override bool IsLocal => true;
+        public override bool IsAuthenticated => false;
+    }
+
+    public class ValoresDeTeste : UnvalidatedRequestValuesBase
+    {
+        private readonly RequisicaoDeTeste requisicao;
+
+        public ValoresDeTeste(RequisicaoDeTeste requisicao)
+        {
+            this.requisicao = requisicao;
+        }
+
+        public override NameValueCollection Form => requisicao.Form;
+        public override NameValueCollection QueryString => requisicao.QueryString;
+        public override NameValueCollection Headers => requisicao.Headers;
+        public override HttpCookieCollection Cookies => requisicao.Cookies;
+        public override HttpFileCollectionBase Files => requisicao.Files;
+        public override string this[string field] => requisicao[field];
+    }
+
+    public class ArquivosDeTeste : HttpFileCollectionBase
+    {
+        public override int Count => 0;
+        public override string[] AllKeys => new string[0];
+    }
+
+    public class RespostaDeTeste : HttpResponseBase
+    {
+        private readonly StringWriter saida = new StringWriter();
+
+        public override TextWriter Output { get => saida; set { } }
+        public override Stream OutputStream { get; } = new MemoryStream();
+        public override int StatusCode { get; set; } = 200;
+        public override string ContentType { get; set; }
+        public override Encoding ContentEncoding { get; set; } = Encoding.UTF8;
+        public override bool HeadersWritten => false;
+        public override bool TrySkipIisCustomErrors { get; set; }
+        public override HttpCachePolicyBase Cache { get; } = new CacheDeTeste();
+        public override HttpCookieCollection Cookies { get; } = new HttpCookieCollection();
+        public override NameValueCollection Headers { get; } = new NameValueCollection();
+        public override void Write(string s) => saida.Write(s);
+        public override void Clear() => saida.GetStringBuilder().Clear();
+        public override void AddHeader(string name, string value) => Headers[name] = value;
+        public override void AppendHeader(string name, string value) => Headers[name] = value;
+        public override void BinaryWrite(byte[] buffer) => OutputStream.Write(buffer, 0, buffer.Length);
+        public override void TransmitFile(string filename) => BinaryWrite(File.ReadAllBytes(filename));
+        public override void WriteFile(string filename) => BinaryWrite(File.ReadAllBytes(filename));
+
+        public string Texto => saida.ToString();
+    }
+
+    public class CacheDeTeste : HttpCachePolicyBase
+    {
+        public override void SetProxyMaxAge(TimeSpan delta) { }
+        public override void AddValidationCallback(HttpCacheValidateHandler handler, object data) { }
+    }
+
+    public class ServidorDeTeste : HttpServerUtilityBase
+    {
+        public override string MapPath(string path) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path.TrimStart('~', '/').Replace('/', Path.DirectorySeparatorChar));
+    }
+
+    public class TempDataDeTeste : ITempDataProvider
+    {
+        private static System.Collections.Generic.IDictionary<string, object> guardado = new System.Collections.Generic.Dictionary<string, object>();
+
+        public System.Collections.Generic.IDictionary<string, object> LoadTempData(ControllerContext controllerContext) => new System.Collections.Generic.Dictionary<string, object>(guardado);
+
+        public void SaveTempData(ControllerContext controllerContext, System.Collections.Generic.IDictionary<string, object> values) => guardado = new System.Collections.Generic.Dictionary<string, object>(values);
+    }
+}
