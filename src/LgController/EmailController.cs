@@ -30,9 +30,8 @@ namespace LgController
             // of the download name, e.g. "acme_templates_de_email.zip".
             var cliente = WebConfigurationManager.AppSettings["cliente"];
             var caminhoDosTemplates = this.Service.ObtenhaUriDeTodosOsTemplatesPorCliente();
-            // The content type is "application/zip/" followed by the file extension without its
-            // dot.
-            return File(caminhoDosTemplates, "application/zip/" + UtilitarioDeUri.ExtensaoSemPonto(caminhoDosTemplates), cliente + "_templates_de_email.zip");
+            // The content type is "application/" followed by the file extension without its dot.
+            return File(caminhoDosTemplates, "application/" + UtilitarioDeUri.ExtensaoSemPonto(caminhoDosTemplates), cliente + "_templates_de_email.zip");
         }
 
         public JsonResult ComunicadosTrilha()

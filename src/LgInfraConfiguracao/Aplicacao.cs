@@ -16,10 +16,20 @@ namespace LgInfraConfiguracao
     {
         protected void Application_Start()
         {
-            var container = new WindsorContainer();
-            Setup.Inicializar(container);
+            var container = CrieContainer();
             AreaRegistration.RegisterAllAreas();
             ControllerBuilder.Current.SetControllerFactory(new FabricaDeControladores(container));
+        }
+
+        /// <summary>
+        /// O container do programa: os registros da área (Setup) e os serviços do produto.
+        /// </summary>
+        public static IWindsorContainer CrieContainer()
+        {
+            var container = new WindsorContainer();
+            Setup.Inicializar(container);
+            ServicosDoProduto.Registrar(container);
+            return container;
         }
 
         protected void Application_EndRequest()

@@ -13,6 +13,8 @@ using Selsalio.Arquitetura.Util;
 using LgUtil;
 using LgConstantes;
 using br.ixvanor.produto.core.dominio.Core.ObjetosValor;
+using br.ixvanor.produto.core.dominio.Core.Entidades.Interfaces;
+using br.ixvanor.produto.core.dominio.Core.Servicos;
 using static LgEnumeradores.Enumeradores;
 using LgInfraServico;
 using static LgConstantes.ConstMensagems;
@@ -24,7 +26,7 @@ namespace LgService
     /// <summary>
     /// Lists users with filters translated to the current language.
     /// </summary>
-    public class UsuarioService : LgFullService<Usuario>
+    public class UsuarioService : LgFullService<Usuario>, IServicoUsuario
     {
         public List<VMUsuarioBasico> Listagem(string _termo = "", List<int> idEsperado = null, List<int> usuarioADesconsiderar = null, bool somenteAtivos = true,
                     LgEnumeradores.EnumTipoStatus status = LgEnumeradores.EnumTipoStatus.Nenhum, List<int> perfilDeUsuario = null, List<int> sexo = null,
@@ -111,6 +113,55 @@ namespace LgService
 
             // A null pagination falls back to the default page.
             pagination = pagination ?? PaginacaoPadrao;
+        }
+
+        /// <summary>
+        /// A pessoa do id (IdPessoa); nula quando não existe.
+        /// </summary>
+        public IUsuario ObterPorId(int id)
+        {
+            return Find(new Usuario { IdPessoa = id });
+        }
+
+        /// <summary>
+        /// As pessoas abaixo do gestor na hierarquia (UsuarioHierarquiaLMS, a mesma regra de
+        /// UsuarioSubordinadosPorIdGestorSpec), de qualquer situação, sem o próprio gestor; nenhuma
+        /// quando o gestor não tem hierarquia.
+        /// </summary>
+        public IEnumerable<IUsuario> ObterSubordinados(int idGestor)
+        {
+            return List(CreateSpec<UsuarioAbaixoDoGestorSpec>().DefinaParametros(idGestor));
+        }
+
+        /// <summary>
+        /// Os usuários cuja hierarquia contém a do gestor, menos ele, por nome.
+        /// </summary>
+        private class UsuarioAbaixoDoGestorSpec : LgSpecification<Usuario>
+        {
+            private int idGestor;
+
+            public UsuarioAbaixoDoGestorSpec DefinaParametros(int idGestor)
+            {
+                this.idGestor = idGestor;
+                return this;
+            }
+
+            public override IQueryable<Usuario> Where(IQueryable<Usuario> query)
+            {
+                var hierarquias = Get<UsuarioHierarquiaLMS>();
+                var hierarquiaGestor = hierarquias.Where(hierarquia => hierarquia.IdUsuario == idGestor).Select(hierarquia => hierarquia.Hierarquia).FirstOrDefault();
+                if (string.IsNullOrEmpty(hierarquiaGestor))
+                    return query.Where(usuario => false);
+                return query.Join(hierarquias.Where(hierarquia => hierarquia.Hierarquia.Contains(hierarquiaGestor)),
+                        usuario => usuario.IdPessoa, hierarquia => hierarquia.IdUsuario, (usuario, hierarquia) => usuario)
+                    .Where(usuario => usuario.IdPessoa != idGestor)
+                    .Distinct();
+            }
+
+            public override IOrderedQueryable<Usuario> Order(IQueryable<Usuario> query)
+            {
+                return query.OrderBy(usuario => usuario.Nome);
+            }
         }
     }
 }

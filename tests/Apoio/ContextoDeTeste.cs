@@ -24,7 +24,7 @@ namespace Infra.Tests.Apoio
         public override HttpRequestBase Request { get; }
         public override HttpResponseBase Response { get; } = new RespostaDeTeste();
         public override IDictionary Items => itens;
-        public override IPrincipal User { get; set; }
+        public override IPrincipal User { get; set; } = new GenericPrincipal(new GenericIdentity(""), new string[0]);
         public override bool IsCustomErrorEnabled => false;
         public override HttpApplication ApplicationInstance { get; set; } = new HttpApplication();
         public override HttpServerUtilityBase Server { get; } = new ServidorDeTeste();
@@ -68,6 +68,7 @@ namespace Infra.Tests.Apoio
         public override UnvalidatedRequestValuesBase Unvalidated => new ValoresDeTeste(this);
         public override bool IsLocal => true;
         public override bool IsAuthenticated => false;
+        public override void ValidateInput() { }
     }
 
     public class ValoresDeTeste : UnvalidatedRequestValuesBase

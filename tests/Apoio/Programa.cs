@@ -42,6 +42,8 @@ namespace Infra.Tests.Apoio
 
         public static Resposta Chame(string controlador, string acao, string token = null, NameValueCollection form = null, string json = null, string metodo = "POST", string id = null)
         {
+            // A cultura que o Web.config dá aos pedidos do site.
+            System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("pt-BR");
             var consulta = new NameValueCollection();
             if (token != null)
                 consulta["token"] = token;
