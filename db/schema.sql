@@ -915,7 +915,8 @@ CREATE TABLE UsuarioLogadoPodeVer (
 
 CREATE TABLE UsuarioPublicoAlvo (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
-    IdUsuario INTEGER NOT NULL DEFAULT 0,
+    -- INT, read back as Int32 like SQL Server's int: PublicoAlvoService reads it through a dynamic row.
+    IdUsuario INT NOT NULL DEFAULT 0,
     IdPublicoAlvo INTEGER NOT NULL DEFAULT 0,
     DataFinal DATETIME,
     DataInicial DATETIME NOT NULL DEFAULT (datetime('now','localtime')),

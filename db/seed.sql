@@ -58,7 +58,7 @@ INSERT INTO GlobalizationResources (ResourceName, ResourceValue, CultureName) VA
     ('erroExcluirCargoSendoUtilizado', 'Este cargo já está sendo utilizado e não pode ser excluído.', 'pt-BR'),
     ('erroExcluirUnidadeSendoUtilizada', 'Esta unidade já está sendo utilizada e não pode ser excluída.', 'pt-BR'),
     ('recursoInvalido', 'Recurso inválido.', 'pt-BR'),
-    ('recursoNaoEncontrado', 'Recurso não encontrado.', 'pt-BR'),
+    ('recursoNaoEncontrado', 'Recurso não encontrado: {1} {2} (regra {0}).', 'pt-BR'),
     ('oValorDeveSerMaiorQueZero', 'O valor deve ser maior que zero.', 'pt-BR'),
     ('Ausente', 'Ausente', 'pt-BR'),
     ('Aprovado', 'Aprovado', 'pt-BR'),
@@ -78,6 +78,10 @@ INSERT INTO Configuracao (Modulo, Chave, Valor, Descricao) VALUES
     ('Trilha', 'IntervaloExecucaoRotinaEnvioEmailComunicadosTrilha', '1440', 'Intervalo, em minutos, entre execuções da rotina de envio de comunicados de trilha.');
 
 INSERT INTO ConfiguracoesProduto (Id, PermitirManterVisibilidadeEmConteudosEmAndamento, PrazoVisibilidadeEmDias) VALUES (1, 0, 30);
+
+-- The e-mail frame the stored contents (ConteudoEmail) are rendered into: {corpo} takes the body; no custom Template, so the default is used.
+INSERT INTO ConfiguracaoTemplateEmail (Id, TemplatePadrao, Template) VALUES
+    (1, '<html><body>{corpo}</body></html>', NULL);
 
 INSERT INTO Usuario (IdPessoa, Nome, Login, Email, Perfil, Matricula, Documento, DocumentoTipo, Senha, Status)
 VALUES (1, 'Administrador', 'admin', 'admin@local', 'Administrador', 'admin', '52998224725', 'Cpf', 'admin', 'Ativo');

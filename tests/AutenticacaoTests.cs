@@ -1,3 +1,4 @@
+using System.Linq;
 using Infra.Tests.Apoio;
 using Xunit;
 
@@ -6,28 +7,37 @@ namespace Infra.Tests
     public class AutenticacaoTests
     {
         [Fact]
-        public void GereTokenDevolveTokenComAsClaimsDoUsuario()
+        public void CadaPessoaRecebeUmTokenComAsSuasClaims()
         {
-            var token = Programa.Token();
-            var claims = Programa.Chame("Autenticacao", "ObterClaims", form: Programa.Formulario("token", token)).Json;
-            Assert.Contains(claims, c => (string)c["Type"] == "Login" && (string)c["Value"] == "admin");
-            Assert.Contains(claims, c => (string)c["Type"] == "IdPessoa" && (string)c["Value"] == "1");
+            Programa.Execute("INSERT INTO Usuario (IdPessoa, Nome, Login, Email, Perfil, Senha, Documento, DocumentoTipo, Status) VALUES (801, 'Beatriz Token', 'beatriz.token', 'beatriz@local', 'Usuario', 'segredo', '11144477735', 'Cpf', 'Ativo')");
+
+            foreach (var (login, senha, id) in new[] { ("admin", "admin", "1"), ("beatriz.token", "segredo", "801") })
+            {
+                var claims = Programa.Chame("Autenticacao", "ObterClaims", form: Programa.Formulario("token", Programa.Token(login, senha))).Json;
+                Assert.Equal(id, (string)claims.Single(c => (string)c["Type"] == "IdPessoa")["Value"]);
+                Assert.Equal(login, (string)claims.Single(c => (string)c["Type"] == "Login")["Value"]);
+                Assert.Equal(new[] { "IdPessoa", "Login", "Nome", "Email", "Perfil", "Documento", "DocumentoTipo" }, claims.Select(c => (string)c["Type"]).Take(7));
+            }
         }
 
         [Fact]
-        public void SenhaVaziaResponde500ComAMensagemDaValidacao()
+        public void CredenciaisInvalidasRespondemAMensagemDaValidacao()
         {
-            var resposta = Programa.Chame("Autenticacao", "GereToken", form: Programa.Formulario("usuario", "admin", "senha", ""));
-            Assert.Equal(500, resposta.Status);
-            Assert.Contains("Usuário e senha devem ser informados", resposta.Texto);
+            var semSenha = Programa.Chame("Autenticacao", "GereToken", form: Programa.Formulario("usuario", "admin", "senha", ""));
+            var senhaErrada = Programa.Chame("Autenticacao", "GereToken", form: Programa.Formulario("usuario", "admin", "senha", "errada"));
+
+            Assert.Equal(500, semSenha.Status);
+            Assert.Equal("Usuário e senha devem ser informados", (string)semSenha.Json["Mensagens"].Single());
+            Assert.Equal(500, senhaErrada.Status);
+            Assert.Contains("credenciais", (string)senhaErrada.Json["Mensagens"].Single());
         }
 
         [Fact]
         public void AcaoSemTokenERecusadaEComTokenResponde()
         {
-            Assert.Equal(401, Programa.Chame("Sexo", "Listagem").Status);
-            var resposta = Programa.Chame("Sexo", "Listagem", Programa.Token());
-            Assert.Equal(200, resposta.Status);
+            Assert.Equal(401, Programa.Chame("Cargo", "Listagem").Status);
+            Assert.Equal(200, Programa.Chame("Cargo", "Listagem", Programa.Token(), Programa.Formulario("parametros", "CurrentPage=0")).Status);
+            Assert.Equal(200, Programa.Chame("Operacoes", "Ping").Status);
         }
     }
 }

@@ -175,7 +175,7 @@ namespace LgController
             }
             else
             {
-                return ReturnObject(new LgModel.CursoExtracurricularEspecifico());
+                return ReturnObject(new LgModel.Departamento());
             }
             
         }

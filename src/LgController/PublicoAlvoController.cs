@@ -398,7 +398,7 @@ namespace LgController
         /// Every outcome, success included, produces a log kept in TempData. The response returns
         /// the key to that log.
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Get)]
+        [AcceptVerbs(HttpVerbs.Post)]
         [NivelDeAcesso(EnumNivelDeAcesso.Administrador)]
         public JsonResult ImportarRegras(PublicoAlvoImportacao model)
         {
@@ -476,7 +476,7 @@ namespace LgController
         /// Same flow as ImportarRegras, but it reads specific users from the exceptions
         /// spreadsheet.
         /// </summary>
-        [AcceptVerbs(HttpVerbs.Get)]
+        [AcceptVerbs(HttpVerbs.Post)]
         [NivelDeAcesso(EnumNivelDeAcesso.Administrador)]
         public JsonResult ImportarUsuarios(PublicoAlvoImportacao model)
         {

@@ -306,7 +306,7 @@ namespace LgController
                 return null;
             }
 
-            string normalized = text.Normalize(NormalizationForm.FormKC);
+            string normalized = text.Normalize(NormalizationForm.FormD);
             StringBuilder sb = new StringBuilder();
 
             foreach (char c in normalized)

@@ -29,7 +29,22 @@ namespace LgInfraConfiguracao
             var container = new WindsorContainer();
             Setup.Inicializar(container);
             ServicosDoProduto.Registrar(container);
+            CriePastasDeUpload();
             return container;
+        }
+
+        /// <summary>
+        /// As pastas de upload que o Web.config nomeia ("~/…", sob o site): as importações de
+        /// planilha gravam nelas sem criá-las.
+        /// </summary>
+        private static void CriePastasDeUpload()
+        {
+            foreach (var chave in new[] { "DiretorioUploadPlanilhaRegraPublico", "DiretorioUploadPlanilhaTreinamentoTecnico" })
+            {
+                var pasta = System.Configuration.ConfigurationManager.AppSettings[chave];
+                if (!string.IsNullOrEmpty(pasta))
+                    System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pasta.TrimStart('~', '/')));
+            }
         }
 
         protected void Application_EndRequest()

@@ -154,7 +154,7 @@ namespace LgInfraServico
         /// </summary>
         private string obtenhaModuloPorUri(string path)
         {
-
+            path = path.Replace('/', '\\');
             path = path.Remove(path.LastIndexOf(@"\", StringComparison.Ordinal));
             path = path.Remove(path.LastIndexOf(@"\", StringComparison.Ordinal));
             path = path.Remove(path.LastIndexOf(@"\", StringComparison.Ordinal));

@@ -515,7 +515,7 @@ namespace LgService
             entidade.Segmentacao = ((int)segmentacaoEnum).ToString();
             entidade.Status = portifolio.Status;
             entidade.Nivel = portifolio.Nivel;
-            entidade.Tipo = portifolio.Tipo;
+            entidade.TipoDoCurso = portifolio.Tipo;
             entidade.DataInicio = portifolio.DataInicio;
             entidade.DataReteste = portifolio.DataReteste;
         }

@@ -179,7 +179,7 @@ namespace LgService
                         ModuloSistema.MeuDesenvolvimento,
                         TipoConteudoAuditado.Departamento,
                         Departamento.Id,
-                        AcoesAuditoria.OinserirRegistro,
+                        AcoesAuditoria.Exclusao,
                         idUsuarioLogado, "");
                 }
 
@@ -244,7 +244,7 @@ namespace LgService
                         ModuloSistema.MeuDesenvolvimento,
                         TipoConteudoAuditado.Departamento,
                         departamento.Id,
-                        AcoesAuditoria.OinserirRegistro,
+                        AcoesAuditoria.Edicao,
                         idUsuarioLogado, "");
                 }
 

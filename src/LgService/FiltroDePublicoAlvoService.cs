@@ -108,7 +108,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 3,
                 Grupo = 2,
-                Parametros = new string[] { "_termo", "empresa" },
+                Parametros = new string[] { "_termo", "Empresa" },
             });
 
             // A cargo lookup can be narrowed by company and job level, and can be limited to
@@ -124,7 +124,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 4,
                 Grupo = 2,
-                Parametros = new string[] { "_termo", "empresa", "nivel_de_cargo", "somente_ativos" },
+                Parametros = new string[] { "_termo", "Empresa", "NivelDeCargo", "somente_ativos" },
             });
 
             // Departments are shown as a tree with term search switched off, but the "_termo"
@@ -140,7 +140,7 @@ namespace LgService
                 UsarTreeView = true,
                 Ordem = 5,
                 Grupo = 2,
-                Parametros = new string[] { "_termo", "empresa", "somente_ativos" },
+                Parametros = new string[] { "_termo", "Empresa", "somente_ativos" },
             });
 
             listaDeFiltros.Add(new FiltroDeFiltroDePublicoAlvo
@@ -154,7 +154,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 6,
                 Grupo = 2,
-                Parametros = new string[] { "_termo", "empresa" },
+                Parametros = new string[] { "_termo", "Empresa" },
             });
 
             listaDeFiltros.Add(new FiltroDeFiltroDePublicoAlvo
@@ -168,7 +168,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 7,
                 Grupo = 2,
-                Parametros = new string[] { "_termo", "empresa" },
+                Parametros = new string[] { "_termo", "Empresa" },
             });
 
             // This filter is not backed by an enum value or a translation. Its title is fixed
@@ -214,7 +214,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 10,
                 Grupo = 3,
-                Parametros = new string[] { "_termo", "pais" },
+                Parametros = new string[] { "_termo", "Pais" },
             });
 
             // Cidade depends on both pais and estado, which gives a country, then state, then city
@@ -230,7 +230,7 @@ namespace LgService
                 UsarTreeView = false,
                 Ordem = 11,
                 Grupo = 3,
-                Parametros = new string[] { "_termo", "pais", "estado" },
+                Parametros = new string[] { "_termo", "Pais", "Estado" },
             });
 
             // This filter shares Ordem 11 with Cidade, so sorting by Ordem does not fully

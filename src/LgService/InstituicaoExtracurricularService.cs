@@ -93,10 +93,10 @@ namespace LgService
                 // Uses the base Find, so the lookup by name in the override does not apply here.
                 InstituicaoExtracurricular entidadeSalva = base.Find(entidade);
                 Validation.ValideEntidadeNaoEncontrada(entidadeSalva, entidade.Id);
-                // The validation gets the incoming data, but only entidadeSalva is passed to
-                // Update.
+                // entidadeSalva only proves the row exists; the incoming data is validated and
+                // saved over it.
                 Validation.Update(entidade, this);
-                InstituicaoExtracurricular entidadeAlvo = Update(entidadeSalva);
+                InstituicaoExtracurricular entidadeAlvo = Update(entidade);
                 return entidadeAlvo;
 
             }

@@ -104,7 +104,7 @@ namespace LgService
             {
                 PortifolioCursoExtracurricular findEntity = this.Find(entidade, true);
 
-                var resultado = this.Update(findEntity);
+                var resultado = this.Update(entidade);
 
                 return resultado;
             }

@@ -164,8 +164,8 @@ namespace LgService
                 var usuarios = ObterUsuariosPublicoAlvo(publicoDoConteudo);
                 if (usuarios != null && usuarios.Any())
                 {
-                    var idUsuarios = usuarios.Select(usuario => usuario.IdUsuario);
-                    UsuarioPublicoAlvoService.FinalizarUsuarios(idUsuarios, 0, false);
+                    var idsUsuarioPublicoAlvo = usuarios.Select(usuario => (int)usuario.Id);
+                    UsuarioPublicoAlvoService.FinalizarUsuarios(idsUsuarioPublicoAlvo, 0, false);
                 }
                 publicoDoConteudo.Excluido = true;
                 Update(publicoDoConteudo);
@@ -201,24 +201,22 @@ namespace LgService
                 case EnumTipoConteudoParaOperacao.Arquivo:
                 case EnumTipoConteudoParaOperacao.Audio:
                 case EnumTipoConteudoParaOperacao.GaleriaDeFotos:
-                    ConteudoRestritoParaService.RemoveRange(CreateSpec<ConteudoBaseRestritoParaPorIdConteudoSpec>().DefineParameters(entity.Id));
+                    ConteudoRestritoParaService.RemoveRange(CreateSpec<ConteudoBaseRestritoParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
                     break;
                 case EnumTipoConteudoParaOperacao.CursoOnline:
                 case EnumTipoConteudoParaOperacao.CursoPresencial:
-                    CursoRestritoParaService.RemoveRange(CreateSpec<CursoRestritoParaPorIdCursoSpec>().DefineParameters(entity.Id));
-                    CursoIndicadoParaService.RemoveRange(CreateSpec<CursoIndicadoParaPorIdCursoSpec>().DefineParameters(entity.Id));
+                    CursoRestritoParaService.RemoveRange(CreateSpec<CursoRestritoParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
+                    CursoIndicadoParaService.RemoveRange(CreateSpec<CursoIndicadoParaPorCursoEPublicoAlvoSpec>().DefineParameters(entity.ConteudoId, entity.Id));
                     break;
                 case EnumTipoConteudoParaOperacao.Faq:
-                    FaqRestritoParaService.RemoveRange(CreateSpec<FaqRestritoParaPorIdFaqSpec>().DefineParameters(entity.Id));
+                    FaqRestritoParaService.RemoveRange(CreateSpec<FaqRestritoParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
                     break;
                 case EnumTipoConteudoParaOperacao.Premio:
-                    PremioRestritoParaService.RemoveRange(CreateSpec<PremioRestritoParaPorIdPremioSpec>().DefineParameters(entity.Id));
+                    PremioRestritoParaService.RemoveRange(CreateSpec<PremioRestritoParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
                     break;
                 case EnumTipoConteudoParaOperacao.Trilhas:
-                    TrilhaRestritaParaService.RemoveRange(CreateSpec<TrilhaRestritaParaPorIdTrilhaSpec>().DefineParameters(entity.Id));
-                    // The learning-path recommendation rows are removed through the restriction
-                    // service, using the recommendation spec.
-                    TrilhaRestritaParaService.RemoveRange(CreateSpec<TrilhaEmpresaIndicadoParaPorIdTrilhaEmpresaSpec>().DefineParameters(entity.Id));
+                    TrilhaRestritaParaService.RemoveRange(CreateSpec<TrilhaRestritaParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
+                    TrilhaEmpresaIndicadoParaService.RemoveRange(CreateSpec<TrilhaEmpresaIndicadoParaPorIdPublicoAlvoSpec>().DefineParameters(entity.Id));
                     break;
             }
 

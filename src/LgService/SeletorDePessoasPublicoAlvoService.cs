@@ -338,9 +338,7 @@ namespace LgService
 
                 foreach (RegraDePublicoAlvo regra in entidade.Regras)
                 {
-                    // Only the resource name is stored, so TipoDeValorNome ends up equal to the
-                    // key whether or not the resource is found.
-                    regra.TipoDeValorNome = lstResources.FirstOrDefault(x => x.Nome.Equals(regra.TipoDeValor.ToString()))?.Nome ?? regra.TipoDeValor.ToString();
+                    regra.TipoDeValorNome = lstResources.FirstOrDefault(x => x.Nome.Equals(regra.TipoDeValor.ToString()))?.Valor ?? regra.TipoDeValor.ToString();
 
                     // A ORdem em que as regras serão apresentadas na tela será por tipo em ordem de inclusão das regras
                     regra.Ordem = (int)regra.Tipo;
@@ -351,7 +349,7 @@ namespace LgService
                             regra.NomeValor = "%" + regra.Valor + "%";
                             break;
                         case EnumTipoDeValorDePublicoAlvo.Diferente:
-                            regra.TipoDeValorNome = lstResources.FirstOrDefault(x => x.Nome.Equals("DiferenteTexto"))?.Nome ?? regra.TipoDeValor.ToString();
+                            regra.TipoDeValorNome = lstResources.FirstOrDefault(x => x.Nome.Equals("DiferenteTexto"))?.Valor ?? regra.TipoDeValor.ToString();
                             regra.NomeValor = regra.Valor;
                             break;
                         case EnumTipoDeValorDePublicoAlvo.Identificador:

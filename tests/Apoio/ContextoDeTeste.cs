@@ -39,6 +39,7 @@ namespace Infra.Tests.Apoio
         {
             HttpMethod = metodo;
             Url = new Uri(url);
+            ServerVariables["HTTP_HOST"] = Url.Authority;
             QueryString = consulta;
             Form = formulario;
             parametros.Add(consulta);

@@ -76,6 +76,16 @@ namespace Infra.Tests.Apoio
             return new Resposta(resposta.StatusCode, resposta.Texto, contexto);
         }
 
+        /// <summary>
+        /// Executa SQL no banco do programa (para linhas que a API não cria).
+        /// </summary>
+        public static int Execute(string sql, object parametros = null)
+        {
+            Container.GetHashCode();
+            using (var conexao = selsalio.infraestrutura.Persistencia.EF.BancoDeDados.AbrirConexao())
+                return Dapper.SqlMapper.Execute(conexao, sql, parametros);
+        }
+
         public static string Token(string usuario = "admin", string senha = "admin")
         {
             return (string)Chame("Autenticacao", "GereToken", form: Formulario("usuario", usuario, "senha", senha)).Json["token"];

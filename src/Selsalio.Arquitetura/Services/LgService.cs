@@ -13,8 +13,9 @@ using Selsalio.Arquitetura.Specifications;
 namespace Selsalio.Arquitetura.Services
 {
     /// <summary>
-    /// Serviço de uma entidade. Add, Update e Remove gravam na hora; as formas em lote e
-    /// RemoveRange são gravadas pelo próximo SaveChanges (ou pela próxima dessas três).
+    /// Serviço de uma entidade. Add, Update, Remove e RemoveRange(spec) (o "apague onde") gravam
+    /// na hora; as formas em lote e RemoveRange de entidades são gravadas pelo próximo SaveChanges
+    /// (ou pela próxima dessas quatro).
     /// </summary>
     public class LgService<T> : TransactionalService where T : BaseEntity
     {
@@ -66,6 +67,7 @@ namespace Selsalio.Arquitetura.Services
         public void RemoveRange(ISpec spec)
         {
             Conjunto.RemoveRange(List(spec));
+            SaveChanges();
         }
 
         public virtual T Find(T entity, bool checkId = true)

@@ -53,6 +53,21 @@ namespace selsalio.infraestrutura.Persistencia.EF
                 .ToList();
         });
 
+        /// <summary>
+        /// EF's checks of the entities' annotations ([Required], [MaxLength]) answer as the
+        /// framework's validation: one inconsistency per failed property, with EF's message.
+        /// </summary>
+        public override int SaveChanges()
+        {
+            try { return base.SaveChanges(); }
+            catch (System.Data.Entity.Validation.DbEntityValidationException e)
+            {
+                throw new Selsalio.Arquitetura.Validation.ContextLgValidationException(e.EntityValidationErrors
+                    .SelectMany(r => r.ValidationErrors)
+                    .Select(v => new Selsalio.Arquitetura.Exceptions.ValidationException.LgValidationException(v.ErrorMessage)).ToList());
+            }
+        }
+
         protected override void OnModelCreating(DbModelBuilder modelBuilder)
         {
             modelBuilder.Conventions.Remove<PluralizingTableNameConvention>();
