@@ -53,7 +53,7 @@ namespace LgService
         {
             var spec = CreateSpec<InstrutorNomeIdPorTermoSpec>();
             // Inactive instructors are left out unless exibirInativos is true.
-            spec.DefineParameters(termo, exibirInativos);
+            spec.DefineParameters(termo, exibirInativos: exibirInativos);
             var niveisEmpresa = this.ListSelect<NomeId>(spec, paginacao);
             return niveisEmpresa;
         }

@@ -91,8 +91,37 @@ namespace Infra.Tests.Apoio
 
     public class ArquivosDeTeste : HttpFileCollectionBase
     {
-        public override int Count => 0;
-        public override string[] AllKeys => new string[0];
+        private readonly System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, HttpPostedFileBase>> arquivos = new System.Collections.Generic.List<System.Collections.Generic.KeyValuePair<string, HttpPostedFileBase>>();
+
+        public void Adicione(string campo, HttpPostedFileBase arquivo) => arquivos.Add(new System.Collections.Generic.KeyValuePair<string, HttpPostedFileBase>(campo, arquivo));
+
+        public override int Count => arquivos.Count;
+        public override string[] AllKeys => arquivos.ConvertAll(a => a.Key).ToArray();
+        public override HttpPostedFileBase this[int index] => arquivos[index].Value;
+        public override HttpPostedFileBase this[string name] => arquivos.Find(a => a.Key == name).Value;
+        public override HttpPostedFileBase Get(int index) => this[index];
+        public override HttpPostedFileBase Get(string name) => this[name];
+        public override System.Collections.Generic.IList<HttpPostedFileBase> GetMultiple(string name) => arquivos.FindAll(a => a.Key == name).ConvertAll(a => a.Value);
+    }
+
+    /// <summary>
+    /// Um arquivo enviado (multipart), com o nome e os bytes dados.
+    /// </summary>
+    public class ArquivoDeTeste : HttpPostedFileBase
+    {
+        private readonly byte[] conteudo;
+
+        public ArquivoDeTeste(string nome, byte[] conteudo)
+        {
+            FileName = nome;
+            this.conteudo = conteudo;
+        }
+
+        public override string FileName { get; }
+        public override int ContentLength => conteudo.Length;
+        public override string ContentType => "application/octet-stream";
+        public override Stream InputStream => new MemoryStream(conteudo);
+        public override void SaveAs(string filename) => File.WriteAllBytes(filename, conteudo);
     }
 
     public class RespostaDeTeste : HttpResponseBase

@@ -40,7 +40,7 @@ namespace Infra.Tests.Apoio
             }
         }
 
-        public static Resposta Chame(string controlador, string acao, string token = null, NameValueCollection form = null, string json = null, string metodo = "POST", string id = null)
+        public static Resposta Chame(string controlador, string acao, string token = null, NameValueCollection form = null, string json = null, string metodo = "POST", string id = null, (string campo, HttpPostedFileBase arquivo)[] arquivos = null)
         {
             // A cultura que o Web.config dá aos pedidos do site.
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Threading.Thread.CurrentThread.CurrentUICulture = new System.Globalization.CultureInfo("pt-BR");
@@ -48,6 +48,8 @@ namespace Infra.Tests.Apoio
             if (token != null)
                 consulta["token"] = token;
             var requisicao = new RequisicaoDeTeste(metodo, $"http://127.0.0.1:8080/INFRA/{controlador}/{acao}", consulta, form ?? new NameValueCollection(), json);
+            foreach (var (campo, arquivo) in arquivos ?? new (string, HttpPostedFileBase)[0])
+                ((ArquivosDeTeste)requisicao.Files).Adicione(campo, arquivo);
             var contexto = new ContextoDeTeste(requisicao);
             var rota = new RouteData();
             rota.DataTokens["area"] = "INFRA";

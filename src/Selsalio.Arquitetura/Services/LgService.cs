@@ -53,9 +53,34 @@ namespace Selsalio.Arquitetura.Services
 
         public T Remove(T entity)
         {
+            SolteDependentes(entity);
             RemoveRange(entity);
             SaveChanges();
             return entity;
+        }
+
+        /// <summary>
+        /// As linhas lidas no mesmo pedido que apontam para a removida (o modelo não tem cascata)
+        /// ficam no banco como estão, como se cada serviço tivesse o seu contexto: as inalteradas
+        /// saem do contexto, para o EF não tentar anular as suas chaves obrigatórias.
+        /// </summary>
+        private void SolteDependentes(T entity)
+        {
+            var alvo = Rastreada(entity);
+            if (alvo == null)
+                return;
+            var preguicoso = Contexto.Configuration.LazyLoadingEnabled;
+            Contexto.Configuration.LazyLoadingEnabled = false;
+            try
+            {
+                foreach (var entrada in Contexto.ChangeTracker.Entries().Where(e => e.State == EntityState.Unchanged && !ReferenceEquals(e.Entity, alvo)).ToList())
+                    if (entrada.Entity.GetType().GetProperties().Any(p => p.GetIndexParameters().Length == 0 && p.PropertyType.IsInstanceOfType(alvo) && ReferenceEquals(p.GetValue(entrada.Entity), alvo)))
+                        entrada.State = EntityState.Detached;
+            }
+            finally
+            {
+                Contexto.Configuration.LazyLoadingEnabled = preguicoso;
+            }
         }
 
         public void RemoveRange(params T[] entities)

@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Concurrent;
+using System.Configuration;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Newtonsoft.Json.Linq;
+
+namespace Infra.Tests.Apoio
+{
+    /// <summary>
+    /// O serviço Rotinas para os testes: escuta o canal que o App.config dá ao programa
+    /// (Cliente + NomeCliente + "NG", o socket de stubs/Rotinas), responde true a cada chamada e
+    /// guarda o que recebeu; não chama o site de volta.
+    /// </summary>
+    public static class RotinasDeTeste
+    {
+        private static readonly object Trava = new object();
+        private static Socket ouvinte;
+
+        public static ConcurrentQueue<JObject> Recebidos { get; } = new ConcurrentQueue<JObject>();
+
+        public static void Inicie()
+        {
+            lock (Trava)
+            {
+                if (ouvinte != null) return;
+                var canal = (ConfigurationManager.AppSettings["Cliente"] + ConfigurationManager.AppSettings["NomeCliente"]).ToLower() + "NG";
+                var caminho = Path.Combine(Path.GetTempPath(), canal + ".sock");
+                File.Delete(caminho);
+                ouvinte = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
+                ouvinte.Bind(new PontoUnix(caminho));
+                ouvinte.Listen(16);
+                new Thread(Atenda) { IsBackground = true }.Start();
+            }
+        }
+
+        private static void Atenda()
+        {
+            while (true)
+            {
+                using (var conexao = ouvinte.Accept())
+                using (var leitor = new StreamReader(new NetworkStream(conexao), Encoding.UTF8))
+                {
+                    Recebidos.Enqueue(JObject.Parse(leitor.ReadLine()));
+                    conexao.Send(Encoding.UTF8.GetBytes("true\n"));
+                }
+            }
+        }
+
+        /// <summary>sockaddr_un: a família em 2 bytes, depois o caminho terminado em NUL.</summary>
+        private sealed class PontoUnix : EndPoint
+        {
+            private readonly string caminho;
+
+            public PontoUnix(string caminho) => this.caminho = caminho;
+
+            public override AddressFamily AddressFamily => AddressFamily.Unix;
+
+            public override SocketAddress Serialize()
+            {
+                var bytes = Encoding.UTF8.GetBytes(caminho);
+                var endereco = new SocketAddress(AddressFamily.Unix, 2 + bytes.Length + 1);
+                for (var i = 0; i < bytes.Length; i++) endereco[2 + i] = bytes[i];
+                return endereco;
+            }
+
+            public override EndPoint Create(SocketAddress endereco) => this;
+        }
+    }
+}
