@@ -30,10 +30,10 @@ INSERT INTO T_CargoTraducao VALUES (12001, 1, 'Gerente 12'), (12002, 1, 'Analist
 INSERT INTO Posicao (Id, IdEmpresa, IdDepartamento, IdCargo) VALUES (12001, 12001, 12001, 12001), (12002, 12002, 12002, 12002);
 INSERT INTO EmpresaUnidade (Id, IdEmpresa, IdCidade) VALUES (12001, 12001, 12001), (12002, 12002, 12002);
 INSERT INTO T_EmpresaUnidadeTraducao VALUES (12001, 1, 'Matriz 12'), (12002, 1, 'Filial 12');
-INSERT INTO Usuario (IdPessoa, IdPosicao, Nome, Login, Sexo, Perfil, Matricula, IdPais, IdEmpresaUnidade, Documento, DocumentoTipo, Senha, Status) VALUES
-    (12001, 12001, 'Ana Pessoas12', 'ana.p12', 'Feminino', 'Usuario', 'P12-001', 12001, 12001, '12000000001', 'Cpf', 'x', 'Ativo'),
-    (12002, 12002, 'Bruno Pessoas12', 'bruno.p12', 'Masculino', 'Usuario', 'P12-002', 12001, 12002, '12000000002', 'Cpf', 'x', 'Ativo'),
-    (12003, NULL, 'Carla Pessoas12', 'carla.p12', 'Feminino', 'Usuario', 'P12-003', NULL, NULL, '12000000003', 'Cpf', 'x', 'Inativo');
+INSERT INTO Usuario (IdPessoa, IdPosicao, Nome, Login, Email, Sexo, Perfil, Matricula, IdPais, IdEmpresaUnidade, Documento, DocumentoTipo, Senha, Status) VALUES
+    (12001, 12001, 'Ana Pessoas12', 'ana.p12', 'ana@p12', 'Feminino', 'Usuario', 'P12-001', 12001, 12001, '12000000001', 'Cpf', 'x', 'Ativo'),
+    (12002, 12002, 'Bruno Pessoas12', 'bruno.p12', 'bruno@p12', 'Masculino', 'Usuario', 'P12-002', 12001, 12002, '12000000002', 'Cpf', 'x', 'Ativo'),
+    (12003, NULL, 'Carla Pessoas12', 'carla.p12', 'carla@p12', 'Feminino', 'Usuario', 'P12-003', NULL, NULL, '12000000003', 'Cpf', 'x', 'Inativo');
 INSERT INTO UsuarioHierarquiaLMS (IdUsuario, IdLiderImediato, Hierarquia) VALUES (12001, NULL, '/12001/'), (12002, 12001, '/12001/12002/'), (12003, NULL, '/12003/');");
         }
 
