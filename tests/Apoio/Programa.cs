@@ -73,6 +73,7 @@ namespace Infra.Tests.Apoio
             finally
             {
                 Container.Release(controle);
+                Selsalio.Arquitetura.Factory.ServiceFactory.EncerrePedido(contexto);
             }
             var resposta = (RespostaDeTeste)contexto.Response;
             return new Resposta(resposta.StatusCode, resposta.Texto, contexto);

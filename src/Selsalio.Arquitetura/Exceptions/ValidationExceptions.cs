@@ -28,7 +28,8 @@ namespace Selsalio.Arquitetura.Exceptions.ValidationException
                 {
                     var globalizacao = ServiceFactory.CrieGlobalizacao();
                     if (globalizacao != null)
-                        return globalizacao.GetResource(GlobalizationKey, Message, values);
+                        using (globalizacao.UnidadeDeTrabalho)
+                            return globalizacao.GetResource(GlobalizationKey, Message, values);
                 }
                 return values.Length > 0 ? string.Format(Message, values) : Message;
             }
