@@ -106,7 +106,8 @@ CREATE TABLE ConfiguracaoTemplateEmail (
 CREATE TABLE ConfiguracoesProduto (
     Id INTEGER PRIMARY KEY AUTOINCREMENT,
     PermitirManterVisibilidadeEmConteudosEmAndamento INTEGER NOT NULL DEFAULT 0,
-    PrazoVisibilidadeEmDias INTEGER NOT NULL DEFAULT 0
+    PrazoVisibilidadeEmDias INTEGER NOT NULL DEFAULT 0,
+    PodeInserirComunicadoDeAlteracaoConteudos INTEGER NOT NULL DEFAULT 0
 );
 
 CREATE TABLE ConteudoBase (

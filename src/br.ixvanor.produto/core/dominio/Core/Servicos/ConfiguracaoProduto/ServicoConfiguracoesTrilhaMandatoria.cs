@@ -1,3 +1,7 @@
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using Dapper;
 using Selsalio.Arquitetura.Services;
 
 namespace br.ixvanor.produto.core.dominio.Core.Servicos.ConfiguracaoProduto
@@ -8,12 +12,15 @@ namespace br.ixvanor.produto.core.dominio.Core.Servicos.ConfiguracaoProduto
     public class ServicoConfiguracoesTrilhaMandatoria : LgService<LgModel.ConfiguracaoProduto>, IServicoConfiguracoesTrilhaMandatoria
     {
         /// <summary>
-        /// ConfiguracoesProduto não tem coluna para este comunicado (só PermitirManterVisibilidade…
-        /// e PrazoVisibilidadeEmDias, que tratam de visibilidade): sem ela, não se insere (false).
+        /// A coluna é do núcleo do produto (a entidade desta área não a mapeia); sem linha, não se insere.
         /// </summary>
         public bool PodeInserirComunicadoDeAlteracaoConteudos()
         {
-            return false;
+            using (var conexao = new SqlConnection(ConfigurationManager.ConnectionStrings["SQLServerConn"].ConnectionString))
+            {
+                conexao.Open();
+                return conexao.Query<bool>("SELECT TOP 1 PodeInserirComunicadoDeAlteracaoConteudos FROM ConfiguracoesProduto").FirstOrDefault();
+            }
         }
     }
 }
