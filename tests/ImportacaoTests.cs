@@ -16,12 +16,7 @@ namespace Infra.Tests
     {
         private const string Cpf = "Cpf";
 
-        internal static T Valor<T>(string sql, object parametros = null)
-        {
-            Programa.Container.GetHashCode();
-            using (var conexao = selsalio.infraestrutura.Persistencia.EF.BancoDeDados.AbrirConexao())
-                return Dapper.SqlMapper.ExecuteScalar<T>(conexao, sql, parametros);
-        }
+        internal static T Valor<T>(string sql, object parametros = null) => Programa.Valor<T>(sql, parametros);
 
         internal static int Pessoa(string nome, string documento, string matricula = null) =>
             Valor<int>("INSERT INTO Usuario (Nome, Login, Matricula, Documento, DocumentoTipo, Status) VALUES (@nome, @nome, @matricula, @documento, 'Cpf', 'Ativo'); SELECT last_insert_rowid()",

@@ -132,10 +132,6 @@ namespace Infra.Tests
         internal static string Item(string tipo, string valor, string tipoValor = "Identificador") =>
             $"{{\"tipo\":\"{tipo}\",\"tipo_valor\":\"{tipoValor}\",\"valor\":\"{valor}\"}}";
 
-        internal static T Valor<T>(string sql)
-        {
-            using (var conexao = BancoDeDados.AbrirConexao())
-                return Dapper.SqlMapper.ExecuteScalar<T>(conexao, sql);
-        }
+        internal static T Valor<T>(string sql) => Programa.Valor<T>(sql);
     }
 }

@@ -13,12 +13,7 @@ namespace Infra.Tests
     public class ReferenciaTests
     {
         /// <summary>Executa SQL no banco do programa e devolve o primeiro valor.</summary>
-        internal static int Sql(string sql, object parametros = null)
-        {
-            Programa.Container.GetHashCode();
-            using (var conexao = selsalio.infraestrutura.Persistencia.EF.BancoDeDados.AbrirConexao())
-                return Dapper.SqlMapper.ExecuteScalar<int>(conexao, sql, parametros);
-        }
+        internal static int Sql(string sql, object parametros = null) => Programa.Valor<int>(sql, parametros);
 
         internal static int Empresa(string nome, string status = "Ativa") =>
             Sql("INSERT INTO Empresa (IdentificadorCliente, Status) VALUES (@nome, @status);" +

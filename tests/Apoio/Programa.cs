@@ -89,6 +89,16 @@ namespace Infra.Tests.Apoio
                 return Dapper.SqlMapper.Execute(conexao, sql, parametros);
         }
 
+        /// <summary>
+        /// Executa SQL no banco do programa e devolve o primeiro valor.
+        /// </summary>
+        public static T Valor<T>(string sql, object parametros = null)
+        {
+            Container.GetHashCode();
+            using (var conexao = selsalio.infraestrutura.Persistencia.EF.BancoDeDados.AbrirConexao())
+                return Dapper.SqlMapper.ExecuteScalar<T>(conexao, sql, parametros);
+        }
+
         public static string Token(string usuario = "admin", string senha = "admin")
         {
             return (string)Chame("Autenticacao", "GereToken", form: Formulario("usuario", usuario, "senha", senha)).Json["token"];
