@@ -1,6 +1,5 @@
 using System.Linq;
 using Infra.Tests.Apoio;
-using selsalio.infraestrutura.Persistencia.EF;
 using Xunit;
 
 namespace Infra.Tests
