@@ -12,19 +12,10 @@ namespace System.Data.SqlClient
     {
         private string _connectionString;
         private SQLiteConnection _sqlite;
-        // Set when the SQLite connection is someone else's (BancoDeDados.ExecutarTSql): not closed here.
-        private readonly bool _emprestada;
 
         public SqlConnection(string connectionString)
         {
             _connectionString = connectionString;
-        }
-
-        internal SqlConnection(SQLiteConnection aberta)
-        {
-            _sqlite = aberta;
-            _connectionString = aberta.ConnectionString;
-            _emprestada = true;
         }
 
         public override string ConnectionString
@@ -48,8 +39,6 @@ namespace System.Data.SqlClient
 
         public override void Open()
         {
-            if (_emprestada)
-                throw new InvalidOperationException("The connection belongs to its caller.");
             if (State == ConnectionState.Open)
                 throw new InvalidOperationException("The connection was not closed. The connection's current state is open.");
             _sqlite?.Dispose();
@@ -58,7 +47,6 @@ namespace System.Data.SqlClient
 
         public override void Close()
         {
-            if (_emprestada) return;
             var sqlite = _sqlite;
             _sqlite = null;
             sqlite?.Dispose();

@@ -13,7 +13,7 @@ namespace Selsalio.Arquitetura.Services
     {
         private Contexto contexto;
 
-        internal Contexto Contexto => contexto ?? (contexto = new Contexto(BancoDeDados.AbrirConexao(), true));
+        internal Contexto Contexto => contexto ?? (contexto = new Contexto());
 
         internal IQueryable<T> Consulta<T>() where T : class => new FonteDeConsulta<T>(Contexto.Set<T>());
 

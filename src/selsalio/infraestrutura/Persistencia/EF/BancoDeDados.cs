@@ -8,8 +8,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
-using System.Data.Common;
-using System.Data.Entity;
 using System.Data.SQLite;
 using System.Globalization;
 using System.IO;
@@ -75,49 +73,14 @@ namespace selsalio.infraestrutura.Persistencia.EF
         }
 
         /// <summary>
-        /// Runs T-SQL as the SqlCommand stand-in does (same translation, EXEC PROC_x from db/procs)
-        /// on a connection that is already there, e.g. the EF context's (Database.Connection), inside
-        /// its transaction when one is given (Database.CurrentTransaction?.UnderlyingTransaction), so
-        /// that raw SQL and EF changes share one transaction. Returns the rows affected.
-        /// </summary>
-        public static int ExecutarTSql(DbConnection conexao, string tsql, DbTransaction transacao = null, int tempoLimiteEmSegundos = 0)
-        {
-            var sqlite = conexao as SQLiteConnection
-                ?? throw new ArgumentException("Expected the SQLiteConnection of the SQLite database.", nameof(conexao));
-            var abriu = false;
-            if (sqlite.State != ConnectionState.Open)
-            {
-                sqlite.Open();
-                RegistrarFuncoes(sqlite);
-                abriu = true;
-            }
-            try
-            {
-                using (var sql = new System.Data.SqlClient.SqlConnection(sqlite))
-                using (var comando = sql.CreateCommand())
-                {
-                    comando.Transaction = transacao;
-                    comando.CommandTimeout = tempoLimiteEmSegundos;
-                    comando.CommandText = tsql;
-                    return comando.ExecuteNonQuery();
-                }
-            }
-            finally
-            {
-                if (abriu) sqlite.Close();
-            }
-        }
-
-        /// <summary>
         /// SQL Server's PATINDEX(pattern, text): the 1-based position where the LIKE pattern first
         /// matches (0 when it does not). '%' any run, '_' one character, '[abc]', '[a-z]' and
         /// '[^abc]' character sets; without a leading '%' the match must start at the first
         /// character, without a trailing '%' it must end at the last one. Case is ignored, as
-        /// under SQL Server's default collation. Registered as the SQL function PATINDEX, and
-        /// mapped in the EF model to the store function of the same name.
+        /// under SQL Server's default collation. Registered as the SQL function PATINDEX (EF reaches it
+        /// through FuncoesDoBanco.PatIndex).
         /// </summary>
-        [DbFunction("CodeFirstDatabaseSchema", "PATINDEX")]
-        public static int PatIndex(string pattern, string text)
+        private static int PatIndex(string pattern, string text)
         {
             if (pattern == null || text == null) return 0;
 

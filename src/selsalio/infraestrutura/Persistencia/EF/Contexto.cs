@@ -36,13 +36,8 @@ namespace selsalio.infraestrutura.Persistencia.EF
         {
         }
 
-        /// <summary>Same as Set&lt;TX&gt;().</summary>
-        public IQueryable<TX> Conjunto<TX>() where TX : class => Set<TX>();
-
-        /// <summary>The entity classes the model maps (computed once).</summary>
-        public static IReadOnlyList<Type> TiposMapeados => Tipos.Value;
-
-        private static readonly Lazy<IReadOnlyList<Type>> Tipos = new Lazy<IReadOnlyList<Type>>(() =>
+        /// <summary>The entity classes the model maps.</summary>
+        private static List<Type> TiposMapeados()
         {
             Type[] todos;
             try { todos = typeof(Contexto).Assembly.GetTypes(); }
@@ -51,7 +46,7 @@ namespace selsalio.infraestrutura.Persistencia.EF
                 .Where(t => t.IsClass && !t.IsAbstract && !t.IsGenericTypeDefinition && typeof(BaseEntity).IsAssignableFrom(t))
                 .OrderBy(t => t.FullName, StringComparer.Ordinal)
                 .ToList();
-        });
+        }
 
         /// <summary>
         /// EF's checks of the entities' annotations ([Required], [MaxLength]) answer as the
@@ -76,7 +71,7 @@ namespace selsalio.infraestrutura.Persistencia.EF
             modelBuilder.Conventions.Remove<ManyToManyCascadeDeleteConvention>();
             modelBuilder.Conventions.Add(new FuncoesDoBanco());
 
-            var mapeados = new HashSet<Type>(TiposMapeados);
+            var mapeados = new HashSet<Type>(TiposMapeados());
             foreach (var tipo in mapeados)
                 modelBuilder.RegisterEntityType(tipo);
 
@@ -198,7 +193,7 @@ namespace selsalio.infraestrutura.Persistencia.EF
         // ---- store functions -----------------------------------------------------------------------
 
         /// <summary>
-        /// Declares PATINDEX(pattern, text) in the store model, so BancoDeDados.PatIndex (a
+        /// Declares PATINDEX(pattern, text) in the store model, so FuncoesDoBanco.PatIndex (a
         /// [DbFunction]) is translated to the SQL function BancoDeDados registers.
         /// </summary>
         private sealed class FuncoesDoBanco : IStoreModelConvention<EntityContainer>
