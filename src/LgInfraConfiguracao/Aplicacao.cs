@@ -29,22 +29,20 @@ namespace LgInfraConfiguracao
             var container = new WindsorContainer();
             Setup.Inicializar(container);
             ServicosDoProduto.Registrar(container);
-            CriePastasDeUpload();
+            CriePastaDeUpload();
             return container;
         }
 
         /// <summary>
-        /// As pastas de upload que o Web.config nomeia ("~/…", sob o site): as importações de
-        /// planilha gravam nelas sem criá-las.
+        /// A pasta de upload das planilhas de público-alvo que o Web.config nomeia ("~/…", sob o
+        /// site): as importações de público-alvo gravam nela sem criá-la (as de treinamentos e de
+        /// responsáveis criam a sua).
         /// </summary>
-        private static void CriePastasDeUpload()
+        private static void CriePastaDeUpload()
         {
-            foreach (var chave in new[] { "DiretorioUploadPlanilhaRegraPublico", "DiretorioUploadPlanilhaTreinamentoTecnico" })
-            {
-                var pasta = System.Configuration.ConfigurationManager.AppSettings[chave];
-                if (!string.IsNullOrEmpty(pasta))
-                    System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pasta.TrimStart('~', '/')));
-            }
+            var pasta = System.Configuration.ConfigurationManager.AppSettings["DiretorioUploadPlanilhaRegraPublico"];
+            if (!string.IsNullOrEmpty(pasta))
+                System.IO.Directory.CreateDirectory(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, pasta.TrimStart('~', '/')));
         }
 
         protected void Application_EndRequest()

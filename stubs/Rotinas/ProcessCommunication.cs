@@ -69,38 +69,38 @@ namespace Fluent.ProcessCommunication
             return new TimeoutException(
                 $"No answer from the Rotinas channel '{canal}' ({caminho}) within {timeoutMs} ms.", causa);
         }
+    }
 
-        // .NET Framework 4.8 has no UnixDomainSocketEndPoint; this is what Mono's UnixEndPoint does:
-        // sockaddr_un = 2 bytes of family, then the NUL-terminated path.
-        private sealed class UnixSocketEndPoint : EndPoint
+    // .NET Framework 4.8 has no UnixDomainSocketEndPoint (the tests' Rotinas listens on one too):
+    // sockaddr_un = 2 bytes of family, then the NUL-terminated path.
+    public sealed class UnixSocketEndPoint : EndPoint
+    {
+        private readonly string caminho;
+
+        public UnixSocketEndPoint(string caminho)
         {
-            private readonly string caminho;
-
-            public UnixSocketEndPoint(string caminho)
-            {
-                this.caminho = caminho;
-            }
-
-            public override AddressFamily AddressFamily => AddressFamily.Unix;
-
-            public override SocketAddress Serialize()
-            {
-                var bytes = Encoding.UTF8.GetBytes(caminho);
-                var endereco = new SocketAddress(AddressFamily.Unix, 2 + bytes.Length + 1);
-                for (var i = 0; i < bytes.Length; i++) endereco[2 + i] = bytes[i];
-                endereco[2 + bytes.Length] = 0;
-                return endereco;
-            }
-
-            public override EndPoint Create(SocketAddress endereco)
-            {
-                var bytes = new byte[Math.Max(0, endereco.Size - 2)];
-                var n = 0;
-                for (; n < bytes.Length && endereco[2 + n] != 0; n++) bytes[n] = endereco[2 + n];
-                return new UnixSocketEndPoint(Encoding.UTF8.GetString(bytes, 0, n));
-            }
-
-            public override string ToString() => caminho;
+            this.caminho = caminho;
         }
+
+        public override AddressFamily AddressFamily => AddressFamily.Unix;
+
+        public override SocketAddress Serialize()
+        {
+            var bytes = Encoding.UTF8.GetBytes(caminho);
+            var endereco = new SocketAddress(AddressFamily.Unix, 2 + bytes.Length + 1);
+            for (var i = 0; i < bytes.Length; i++) endereco[2 + i] = bytes[i];
+            endereco[2 + bytes.Length] = 0;
+            return endereco;
+        }
+
+        public override EndPoint Create(SocketAddress endereco)
+        {
+            var bytes = new byte[Math.Max(0, endereco.Size - 2)];
+            var n = 0;
+            for (; n < bytes.Length && endereco[2 + n] != 0; n++) bytes[n] = endereco[2 + n];
+            return new UnixSocketEndPoint(Encoding.UTF8.GetString(bytes, 0, n));
+        }
+
+        public override string ToString() => caminho;
     }
 }

@@ -70,21 +70,9 @@ namespace System.Data.SqlClient
             return linhas;
         }
 
-        public override object ExecuteScalar()
-        {
-            var partes = Traduzir();
-            if (partes.Any(p => p.Procedimento != null))
-                throw new NotSupportedException("The SQLite stand-in runs EXEC only through ExecuteNonQuery.");
-            return Preparar(string.Join(";\n", partes.Select(p => p.Sql))).ExecuteScalar();
-        }
+        public override object ExecuteScalar() => Preparar(SemProcedimentos()).ExecuteScalar();
 
-        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
-        {
-            var partes = Traduzir();
-            if (partes.Any(p => p.Procedimento != null))
-                throw new NotSupportedException("The SQLite stand-in runs EXEC only through ExecuteNonQuery.");
-            return Preparar(string.Join(";\n", partes.Select(p => p.Sql))).ExecuteReader(behavior);
-        }
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior) => Preparar(SemProcedimentos()).ExecuteReader(behavior);
 
         protected override void Dispose(bool disposing)
         {
@@ -99,6 +87,15 @@ namespace System.Data.SqlClient
             if (_connection == null)
                 throw new InvalidOperationException("ExecuteNonQuery: Connection property has not been initialized.");
             return TSqlParaSQLite.Traduzir(CommandText);
+        }
+
+        /// <summary>The translated text as one batch; EXEC runs only through ExecuteNonQuery.</summary>
+        private string SemProcedimentos()
+        {
+            var partes = Traduzir();
+            if (partes.Any(p => p.Procedimento != null))
+                throw new NotSupportedException("The SQLite stand-in runs EXEC only through ExecuteNonQuery.");
+            return string.Join(";\n", partes.Select(p => p.Sql));
         }
 
         private SQLiteCommand Preparar(string sql)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Concurrent;
 using System.Configuration;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -31,7 +30,7 @@ namespace Infra.Tests.Apoio
                 var caminho = Path.Combine(Path.GetTempPath(), canal + ".sock");
                 File.Delete(caminho);
                 ouvinte = new Socket(AddressFamily.Unix, SocketType.Stream, ProtocolType.Unspecified);
-                ouvinte.Bind(new PontoUnix(caminho));
+                ouvinte.Bind(new Fluent.ProcessCommunication.UnixSocketEndPoint(caminho));
                 ouvinte.Listen(16);
                 new Thread(Atenda) { IsBackground = true }.Start();
             }
@@ -48,26 +47,6 @@ namespace Infra.Tests.Apoio
                     conexao.Send(Encoding.UTF8.GetBytes("true\n"));
                 }
             }
-        }
-
-        /// <summary>sockaddr_un: a família em 2 bytes, depois o caminho terminado em NUL.</summary>
-        private sealed class PontoUnix : EndPoint
-        {
-            private readonly string caminho;
-
-            public PontoUnix(string caminho) => this.caminho = caminho;
-
-            public override AddressFamily AddressFamily => AddressFamily.Unix;
-
-            public override SocketAddress Serialize()
-            {
-                var bytes = Encoding.UTF8.GetBytes(caminho);
-                var endereco = new SocketAddress(AddressFamily.Unix, 2 + bytes.Length + 1);
-                for (var i = 0; i < bytes.Length; i++) endereco[2 + i] = bytes[i];
-                return endereco;
-            }
-
-            public override EndPoint Create(SocketAddress endereco) => this;
         }
     }
 }

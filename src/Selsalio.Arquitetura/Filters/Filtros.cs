@@ -41,9 +41,7 @@ namespace Selsalio.Arquitetura.Filters
 
             if (propriedade != null && (simples || propriedade.Value.Type == JTokenType.Object || propriedade.Value.Type == JTokenType.Array))
                 return propriedade.Value.ToObject(tipo);
-            if (simples && corpo.Type != JTokenType.Object)
-                return corpo.ToObject(tipo);
-            if (!simples)
+            if (!simples || corpo.Type != JTokenType.Object)
                 return corpo.ToObject(tipo);
             return base.GetParameterValue(controllerContext, parameterDescriptor);
         }

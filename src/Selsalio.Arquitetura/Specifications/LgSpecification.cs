@@ -23,32 +23,8 @@ namespace Selsalio.Arquitetura.Specifications
     }
 
     /// <summary>
-    /// Especificação ligada ao serviço que a criou: Where e Order montam a consulta e os membros
-    /// abaixo a executam na unidade de trabalho desse serviço.
-    /// </summary>
-    public abstract class LgSpecification<TE> : ISpec, IConsultavel<TE>, IVinculavel where TE : BaseEntity
-    {
-        protected internal TransactionalService Service { get; internal set; }
-
-        TransactionalService IVinculavel.Servico { get => Service; set => Service = value; }
-
-        protected IQueryable<TX> Get<TX>() where TX : class => Service.Consulta<TX>();
-
-        public abstract IQueryable<TE> Where(IQueryable<TE> query);
-
-        public abstract IOrderedQueryable<TE> Order(IQueryable<TE> query);
-
-        IQueryable<TE> IConsultavel<TE>.Consulta() => Order(Where(Get<TE>()));
-
-        public object FirstOrDefault() => ((IConsultavel<TE>)this).Consulta().FirstOrDefault();
-
-        public bool Exists() => Where(Get<TE>()).Any();
-
-        public IList List(LgPagination paginacao) => Service.Pagine(((IConsultavel<TE>)this).Consulta(), paginacao);
-    }
-
-    /// <summary>
-    /// Especificação que projeta a entidade TE em TO.
+    /// Especificação ligada ao serviço que a criou, que projeta a entidade TE em TO: Where e Order
+    /// montam a consulta e os membros abaixo a executam na unidade de trabalho desse serviço.
     /// </summary>
     public abstract class LgSelectSpecification<TE, TO> : ISelectSpec<TO>, IConsultavel<TO>, IVinculavel where TE : BaseEntity
     {
@@ -69,6 +45,13 @@ namespace Selsalio.Arquitetura.Specifications
         public bool Exists() => Where(Get<TE>()).Any();
 
         public IList List(LgPagination paginacao) => Service.Pagine(((IConsultavel<TO>)this).Consulta(), paginacao);
+    }
+
+    /// <summary>
+    /// Especificação que devolve a própria entidade.
+    /// </summary>
+    public abstract class LgSpecification<TE> : LgSelectSpecification<TE, TE> where TE : BaseEntity
+    {
     }
 
     /// <summary>
