@@ -31,10 +31,12 @@ namespace Infra.Tests
             var lia = Pessoa("Lia Oferta", "51144477735");
             var noe = Pessoa("Noe Oferta", "52233344405");
             Programa.Execute("INSERT INTO Instrutor (Nome, Status, IdUsuario) VALUES ('Rui Oferta', 'Ativo', @id)", new { id = Pessoa("Rui Oferta", "53144477735") });
-            var categoria = Valor<int>("INSERT INTO CategoriaUnica (Curso) VALUES (1); INSERT INTO T_CategoriaUnicaTraducao (Nome, IdIdioma, IdCategoriaUnica) VALUES ('Categoria Oferta', 1, last_insert_rowid()); SELECT IdCategoriaUnica FROM T_CategoriaUnicaTraducao WHERE Id = last_insert_rowid()");
+            int Categoria(string nome) => Valor<int>("INSERT INTO CategoriaUnica (Curso) VALUES (1); INSERT INTO T_CategoriaUnicaTraducao (Nome, IdIdioma, IdCategoriaUnica) VALUES (@nome, 1, last_insert_rowid()); SELECT IdCategoriaUnica FROM T_CategoriaUnicaTraducao WHERE Id = last_insert_rowid()", new { nome });
+            var categoria = Categoria("Categoria Oferta");
+            var (categoriaB, categoriaC) = (Categoria("Categoria Oferta B"), Categoria("Categoria Oferta C"));
 
             var java = Oferta(token, "Java Oferta", "Fornecedor Oferta A", $"\"segmentacao\":\"Tecnica\",\"tipo_Curso\":\"Online\",\"instrutor\":[{{\"nome\":\"Rui Oferta\"}}],\"categoria\":[{{\"Id\":{categoria}}}],\"custo\":{{\"idMoedaOficial\":1,\"custoTreinamento\":250.5}},\"aluno\":[{{\"Id\":{lia}}},{{\"Id\":{noe},\"status\":\"EmAndamento\"}}]");
-            var go = Oferta(token, "Go Oferta", "Fornecedor Oferta B", "\"segmentacao\":\"Comportamental\",\"tipo_Curso\":\"Presencial\"");
+            var go = Oferta(token, "Go Oferta", "Fornecedor Oferta B", $"\"segmentacao\":\"Comportamental\",\"tipo_Curso\":\"Presencial\",\"categoria\":[{{\"Id\":{categoriaB}}},{{\"Id\":{categoriaC}}}]");
 
             string[] Listagem(string parametros) => Nomes(Chame("CursoExtracurricularEspecifico", "Listagem", token, "parametros", parametros)["dados"]).Distinct().ToArray();
             Assert.Equal(new[] { "Java Oferta" }, Listagem("termo=java oferta"));
@@ -44,6 +46,10 @@ namespace Infra.Tests
             Assert.Equal(("Rui Oferta", "Categoria Oferta", 250.5m), ((string)consulta["instrutor"].Single()["nome"], (string)consulta["categoria"].Single()["nome"], (decimal)consulta["custo"]["custoTreinamento"]));
             var fornecedorGo = (string)Chame("CursoExtracurricularEspecifico", "Consulta", token, "id", go.ToString())["fornecedor"].Single()["Id"];
             Assert.Equal(new[] { "Go Oferta" }, Nomes(Chame("CursoExtracurricularEspecifico", "ListagemParcial", token, "parametros", "fornecedor=" + fornecedorGo)["dados"]));
+            string[] PorCategoria(int id) => Chame("CursoExtracurricularEspecifico", "ListagemParcial", token, "parametros", "categoria=" + id)["dados"]
+                .Select(oferta => $"{oferta["nome"]}: {string.Join(",", oferta["categoria"].Select(c => c["nome"]))}").ToArray();
+            Assert.Equal(new[] { "Go Oferta: Categoria Oferta B" }, PorCategoria(categoriaB));
+            Assert.Equal(new[] { "Java Oferta: Categoria Oferta" }, PorCategoria(categoria));
 
             JToken Participantes(int oferta) => Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, "idCursoExtracurricularEspecifico", oferta.ToString())["dados"];
             Assert.Equal(new[] { "Lia Oferta", "Noe Oferta" }, Nomes(Participantes(java)));

@@ -74,7 +74,7 @@ namespace Infra.Tests
                 new object[] { "TIPO DOCUMENTO *", "DOCUMENTO *" }, new object[] { Cpf, "41144477735" }, new object[] { Cpf, "42233344405" }, new object[] { Cpf }),
                 "Success", "FileGuid", "IdPublicoAlvo", publico.ToString());
             Assert.False(pessoas.sucesso);
-            Assert.StartsWith("Linha: 4 Conceito: Usuario Mensagem: Usu?rio n?o encontrado", pessoas.log);
+            Assert.StartsWith("Linha: 4 Conceito: Usuario Mensagem: Usuário não encontrado", pessoas.log);
             Assert.Equal(2, Valor<int>("SELECT COUNT(*) FROM UsuarioPublicoAlvo WHERE IdPublicoAlvo = @publico AND DataFinal IS NULL AND IdUsuario IN (@ana, @bruno)", new { publico, ana, bruno }));
             Assert.Equal(5, Valor<int>("SELECT COUNT(*) FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico", new { publico }));
         }
@@ -89,17 +89,17 @@ namespace Infra.Tests
             cabecalhoErrado[6] = "Cargo";
 
             var regras = Importe("PublicoAlvo", "ImportarRegras", token, "SpreadsheetConfig", Planilha("r.xlsx", cabecalhoErrado, new object[] { "1" }), "Success", "FileGuid", "IdPublicoAlvo", publico);
-            Assert.Equal((false, "Linha: 1 Conceito: Cabe?alho da planilha de regras Mensagem: O modelo da planilha ? inv?lido."), (regras.sucesso, regras.log.Trim()));
+            Assert.Equal((false, "Linha: 1 Conceito: Cabeçalho da planilha de regras Mensagem: O modelo da planilha é inválido."), (regras.sucesso, regras.log.Trim()));
             var pessoas = Importe("PublicoAlvo", "ImportarUsuarios", token, "SpreadsheetExcecoes", Planilha("u.xlsx", new object[] { "TIPO", "DOCUMENTO *" }), "Success", "FileGuid", "IdPublicoAlvo", publico);
-            Assert.Contains("Cabe?alho da planilha de usu?rios", pessoas.log);
+            Assert.Contains("Cabeçalho da planilha de usuários", pessoas.log);
 
             // Um código que não é de empresa alguma recusa a planilha inteira, dizendo qual.
             var referencia = Importe("PublicoAlvo", "ImportarRegras", token, "SpreadsheetConfig", Planilha("r.xlsx", CabecalhoDeRegras, new object[] { "987654" }, new object[] { null, null, "Acme" }), "Success", "FileGuid", "IdPublicoAlvo", publico);
-            Assert.Equal("Linha: 1 Conceito:  Mensagem: Recurso n?o encontrado: Empresa 987654 (regra 1).", referencia.log.Trim());
+            Assert.Equal("Linha: 1 Conceito:  Mensagem: Recurso não encontrado: Empresa 987654 (regra 1).", referencia.log.Trim());
             Assert.Equal(0, Valor<int>("SELECT COUNT(*) FROM RegraDePublicoAlvo WHERE PublicoAlvoId = " + publico));
 
             var semArquivo = Importe("PublicoAlvo", "ImportarRegras", token, null, null, "Success", "FileGuid", "IdPublicoAlvo", publico);
-            Assert.Equal((false, "Linha: 1 Conceito:  Mensagem: Planilha n?o encontrada ou danificada."), (semArquivo.sucesso, semArquivo.log.Trim()));
+            Assert.Equal((false, "Linha: 1 Conceito:  Mensagem: Planilha não encontrada ou danificada."), (semArquivo.sucesso, semArquivo.log.Trim()));
         }
 
         [Fact]
@@ -109,7 +109,7 @@ namespace Infra.Tests
             Pessoa("Carla Treino", "43144477735");
             Pessoa("Davi Treino", "44233344405");
             object[] Linha(string titulo, string fornecedor, string documento) =>
-                new object[] { "Empresa", titulo, fornecedor, null, "Tecnica", "10:30", "Instrutor Imp", "Online", "Basico", "01/03/2026", "15/03/2026", null, Cpf, documento, "Aprovado", "9", "false" };
+                new object[] { "Empresa", titulo, fornecedor, null, "Tecnica", "10:30", "Instrutor Imp", "Online", "Basico", "01/03/2026", "15/03/2026", null, Cpf, documento, "Aprovado", "9", "true" };
             var planilha = Planilha("treinos.xlsx", new object[] { "TIPO", "TITULO" }, new object[] { "*" },
                 Linha("Excel Imp", "Escola Imp", "431.444.777-35"), Linha("Word Imp", "Escola Imp", "44233344405"), Linha(null, "Escola Imp", "44233344405"));
 
@@ -117,16 +117,17 @@ namespace Infra.Tests
             {
                 var importacao = Importe("CursoExtracurricularEspecifico", "ImportarTreinamentos", token, "SpreadsheetCursos", planilha, "success", "log");
                 Assert.Equal((false, "Linha: 5 Conceito: Titulo Mensagem: Campo obrigatório"), (importacao.sucesso, importacao.log.Trim()));
-            }
 
-            // Importar de novo edita a oferta do mesmo nome, fornecedor e carga horária.
-            foreach (var (curso, pessoa) in new[] { ("Excel Imp", "Carla Treino"), ("Word Imp", "Davi Treino") })
-            {
-                var ofertas = Programa.Chame("CursoExtracurricularEspecifico", "Listagem", token, Programa.Formulario("parametros", "termo=" + curso + "(&)fornecedor=Escola Imp")).Json["dados"];
-                var oferta = (int)ofertas.Select(o => o["Id"]).Distinct().Single();
-                var participantes = Programa.Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, Programa.Formulario("idCursoExtracurricularEspecifico", oferta.ToString())).Json["dados"];
-                Assert.Equal(pessoa, (string)participantes.Single()["nome"]);
-                Assert.Equal("10:30", (string)participantes.Single()["carga_horaria"]);
+                // A primeira vez cria as ofertas; importar de novo edita a do mesmo nome, fornecedor e carga horária.
+                foreach (var (curso, pessoa) in new[] { ("Excel Imp", "Carla Treino"), ("Word Imp", "Davi Treino") })
+                {
+                    var ofertas = Programa.Chame("CursoExtracurricularEspecifico", "Listagem", token, Programa.Formulario("parametros", "termo=" + curso + "(&)fornecedor=Escola Imp")).Json["dados"];
+                    var oferta = (int)ofertas.Select(o => o["Id"]).Distinct().Single();
+                    var participantes = Programa.Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, Programa.Formulario("idCursoExtracurricularEspecifico", oferta.ToString())).Json["dados"];
+                    Assert.Equal(pessoa, (string)participantes.Single()["nome"]);
+                    Assert.Equal(("10:30", new System.DateTime(2026, 3, 1)), ((string)participantes.Single()["carga_horaria"], (System.DateTime)participantes.Single()["data_inicio"]));
+                    Assert.True((bool)Programa.Chame("CursoExtracurricularEspecifico", "Consulta", token, Programa.Formulario("id", oferta.ToString())).Json["nao_permitir_usuario_alterar"]);
+                }
             }
         }
 

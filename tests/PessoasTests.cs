@@ -58,8 +58,11 @@ INSERT INTO UsuarioHierarquiaLMS (IdUsuario, IdLiderImediato, Hierarquia) VALUES
             Assert.Equal(new[] { 12002 }, Ids("Usuario", "Listagem", "termo=bruno.p1"));
             Assert.Equal(new[] { 12003 }, Ids("Usuario", "Listagem", "_termo=p12-003"));
             Assert.Empty(Ids("Usuario", "Listagem", "_termo=p12-00"));
-            // Os acentos do termo saem antes da busca.
+            // Os acentos do termo saem antes da busca, e o banco compara sem acentos.
             Assert.Equal(new[] { 12001 }, Ids("Usuario", "Listagem", "_termo=Ána Pessoas12"));
+            Programa.Execute("INSERT INTO Usuario (IdPessoa, Nome, Login, Sexo, Perfil, Matricula, Documento, DocumentoTipo, Senha, Status) VALUES (12004, 'José Conceição', 'jc.p12', 'Masculino', 'Usuario', 'P12-004', '12000000004', 'Cpf', 'x', 'Ativo')");
+            Assert.Equal(new[] { 12004 }, Ids("Usuario", "Listagem", "_termo=Conceição"));
+            Assert.Equal(new[] { 12004 }, Ids("Usuario", "Listagem", "_termo=conceicao"));
         }
 
         [Fact]

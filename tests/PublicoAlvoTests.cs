@@ -39,6 +39,8 @@ namespace Infra.Tests
             Assert.True((bool)atualizacao.Json);
             Assert.Equal(new[] { 7001, 7004 }, Membros(id));
             Assert.Equal(1, Valor<int>($"SELECT COUNT(*) FROM UsuarioPublicoAlvo WHERE IdPublicoAlvo = {id} AND IdUsuario = 7002 AND DataFinal IS NOT NULL"));
+            var desconhecido = Programa.Chame("PublicoAlvo", "Atualizacao", token, json: "{\"Id\":987654,\"titulo\":\"PA nenhum\",\"regras\":{\"principais\":{\"itens\":[]}}}");
+            Assert.Contains("Registro 987654 não encontrado", (string)desconhecido.Json["message"]);
 
             var filho = Cadastre("PA filho de A", Item("Cargo", "7202"), id);
             var listagem = Programa.Chame("PublicoAlvo", "Listagem", token, Programa.Formulario("_termo", "PA filho de A"), metodo: "GET").Json;

@@ -72,6 +72,17 @@ INSERT INTO RegraDePublicoAlvo (PublicoAlvoId, Linha, Tipo, TipoDeValor, Valor) 
         public void ComunicadosDaTrilhaRegistramQuemEntrouOuSaiuNaJanela()
         {
             Prepare();
+            string[] Comunicados(int trilha) => Programa.Chame("Email", "ComunicadosTrilha", Programa.Token()).Json["dados"].Where(c => (int)c["trilha_id"] == trilha)
+                .Select(c => $"{c["usuario_id"]} {c["tipo_comunicado"]}").OrderBy(c => c).ToArray();
+
+            // Quem o seletor inclui de uma vez entra no mesmo instante: todos têm o comunicado.
+            Programa.Execute(@"INSERT INTO PublicoAlvo (Id, Hierarquia, Ativo, Visivel, PossuiRegras, Tipo, TipoDeConteudo, ConteudoId) VALUES (17005, '/17005/', 1, 1, 1, 1, 14, 17005);
+INSERT INTO PublicoAlvoTraducao (IdPublicoAlvo, IdIdioma, Nome) VALUES (17005, 1, 'PA Trilha 17');
+INSERT INTO RegraDePublicoAlvo (PublicoAlvoId, Linha, Tipo, TipoDeValor, Valor) VALUES (17005, 1, 4, 4, '17001')");
+            Assert.Equal(200, Execute("TipoDeOperacao", "2").Status);
+            Assert.Equal(200, Execute("TipoDeOperacao", "6", "TipoDeConteudo", "14", "IdDoConteudo", "17005", "Observacao", "17005").Status);
+            Assert.Equal(new[] { "17001 ComunicadoEnrolamentoTrilhaIncluido", "17002 ComunicadoEnrolamentoTrilhaIncluido" }, Comunicados(17005));
+
             var agora = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss");
             Programa.Execute($@"INSERT INTO PublicoAlvo (Id, Hierarquia, Tipo, TipoDeConteudo, ConteudoId) VALUES (17003, '/17003/', 1, 14, 17003);
 INSERT INTO UsuarioPublicoAlvo (IdUsuario, IdPublicoAlvo, DataInicial, DataFinal) VALUES
@@ -80,9 +91,7 @@ INSERT INTO RegistroComunicadoTrilha (IdUsuario, IdTrilha, TipoComunicado, Envia
 
             Assert.Equal(200, Execute("TipoDeOperacao", "6", "TipoDeConteudo", "14", "IdDoConteudo", "17003", "Observacao", "17003").Status);
 
-            var comunicados = Programa.Chame("Email", "ComunicadosTrilha", Programa.Token()).Json["dados"].Where(c => (int)c["trilha_id"] == 17003);
-            Assert.Equal(new[] { "1 ComunicadoEnrolamentoTrilhaRemovido", "17001 ComunicadoEnrolamentoTrilhaIncluido" },
-                comunicados.Select(c => $"{c["usuario_id"]} {c["tipo_comunicado"]}").OrderBy(c => c));
+            Assert.Equal(new[] { "1 ComunicadoEnrolamentoTrilhaRemovido", "17001 ComunicadoEnrolamentoTrilhaIncluido" }, Comunicados(17003));
         }
 
         [Fact]

@@ -660,9 +660,7 @@ namespace LgController
                 builder.AppendLine(message);
             }
 
-            // ASCII encoding turns every non-ASCII character, such as accented letters in
-            // messages, into '?'.
-            var data = Encoding.ASCII.GetBytes(builder.ToString());
+            var data = Encoding.UTF8.GetBytes(builder.ToString());
 
             var fileGuid = Guid.NewGuid().ToString();
             this.TempData[fileGuid] = data;

@@ -111,6 +111,7 @@ namespace LgConversor
                             Nome = usuario.Nome,
                             Status = curso.Status,
                             DataConclusao = Convert.ToDateTime(curso.DataConclusao),
+                            DataInicio = Convert.ToDateTime(curso.DataInicio),
                             Origem = curso.Tipo,
                             Segmentacao = curso.Segmentacao,
                             CargaHoraria = curso.CargaHoraria,

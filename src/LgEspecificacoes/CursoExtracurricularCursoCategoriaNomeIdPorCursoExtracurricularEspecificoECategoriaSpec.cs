@@ -33,23 +33,23 @@ namespace LgEspecificacoes
         public override IQueryable<NomeId> Where(IQueryable<CursoExtracurricularCursoCategoria> query)
         {
             query = query.Where(entidade => IdCursoExtracurricularEspecifico == entidade.IdCursoExtracurricularEspecifico &&
-                Categorias.Any(id => id == entidade.IdCursoCategoria));
+                Categorias.Any(id => id == entidade.IdCategoriaUnica));
 
 
-            var traducoesQuery = Get<CursoCategoriaTraducao>();
+            var traducoesQuery = Get<CategoriaUnicaTraducao>();
 
-            // The cast to int? lets the key match the nullable IdCursoCategoria on the translation
-            // side; translations with a null category never join.
+            // The cast to int? lets the key match the nullable IdCategoriaUnica of the link; links
+            // with a null single category never join.
             traducoesQuery = traducoesQuery.Join(query, 
-                traducao => traducao.IdCursoCategoria, 
-                categoria => (int?)categoria.IdCursoCategoria, 
+                traducao => traducao.IdCategoriaUnica, 
+                categoria => (int?)categoria.IdCategoriaUnica, 
                 (traducao, categoria) => traducao)
                 .Where(traducao => traducao.IdIdioma == Idioma.Id);
 
 
             var resultado = traducoesQuery.Select(traducao => new NomeId()
             {
-                Id = traducao.IdCursoCategoria,
+                Id = traducao.IdCategoriaUnica,
                 Nome = traducao.Nome
             });
 

@@ -23,7 +23,7 @@ namespace LgEspecificacoes
 
         public override IQueryable<int> Where(IQueryable<CursoExtracurricularCursoCategoria> query)
         {
-            query = query.Where(entidade => Categorias.Any(id => id == entidade.IdCursoCategoria));
+            query = query.Where(entidade => Categorias.Any(id => id == entidade.IdCategoriaUnica));
 
             // A course in several of the given categories appears once per match; there is no
             // Distinct.

@@ -193,7 +193,8 @@ namespace LgService
         {
             var cursoExtracurricular = new CursoExtracurricular
             {
-                Nome = entidade.Nome
+                Nome = entidade.Nome,
+                NaoPermitirUsuarioAlterar = entidade.NaoPermitirUsuarioAlterar
             };
 
             cursoExtracurricular = CursoExtracurricularService.Add(cursoExtracurricular);

@@ -280,9 +280,9 @@ namespace LgService
             }
 
             var publicoAlvo = Find(new PublicoAlvo { Id = entidade.Id }, true);
-            var possuiaRegras = publicoAlvo.PossuiRegras;
 
             Validation.ValideEntidadeNaoEncontrada(publicoAlvo, entidade.Id);
+            var possuiaRegras = publicoAlvo.PossuiRegras;
 
             Converta(entidade, publicoAlvo);
             // Taken before the null guard below, so a null Regras throws here before it can be

@@ -9,9 +9,11 @@
 //   UPDATE a SET ... FROM t a JOIN ...   -> UPDATE t AS a SET ... WHERE a.rowid IN (SELECT a.rowid FROM t a JOIN ...)
 //   statements not separated by ';'      -> separated
 //   EXEC PROC_x arg, ...                 -> a call of the body in db/procs (run by SqlCommand)
-// GETDATE() and CHARINDEX are SQL functions registered by BancoDeDados; int = nvarchar comparisons
+//   GETDATE()                            -> the statement's local time, read once per statement
+// CHARINDEX is a SQL function registered by BancoDeDados; int = nvarchar comparisons
 // work through SQLite's column affinity.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 
@@ -58,6 +60,7 @@ namespace System.Data.SqlClient
                 var tokens = RemoverNoLock(comando);
                 tokens = ConcatenarTextos(tokens);
                 tokens = TraduzirSplit(tokens);
+                tokens = FixarGetDate(tokens);
 
                 var primeiro = tokens.FirstOrDefault(t => t.Tipo != Tipo.Espaco);
                 if (primeiro == null) continue;
@@ -250,6 +253,23 @@ namespace System.Data.SqlClient
                 var depois = ProximoSignificativo(resultado, i);
                 if ((antes >= 0 && resultado[antes].Tipo == Tipo.Texto) || (depois >= 0 && resultado[depois].Tipo == Tipo.Texto))
                     resultado[i] = new Token(Tipo.Simbolo, "||");
+            }
+            return resultado;
+        }
+
+        /// <summary>SQL Server reads GETDATE() once per statement: every row gets the same time.</summary>
+        private static List<Token> FixarGetDate(List<Token> tokens)
+        {
+            var agora = new Token(Tipo.Texto, "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'");
+            var resultado = new List<Token>(tokens);
+            for (var i = 0; i < resultado.Count; i++)
+            {
+                if (!resultado[i].Eh("GETDATE")) continue;
+                var abre = ProximoSignificativo(resultado, i);
+                var fecha = abre < 0 ? -1 : ProximoSignificativo(resultado, abre);
+                if (fecha < 0 || !resultado[abre].EhSimbolo("(") || !resultado[fecha].EhSimbolo(")")) continue;
+                resultado.RemoveRange(i, fecha - i + 1);
+                resultado.Insert(i, agora);
             }
             return resultado;
         }

@@ -217,15 +217,14 @@ namespace selsalio.infraestrutura.Persistencia.EF
 
         private static IEnumerable<KeyValuePair<SQLiteFunctionAttribute, SQLiteFunction>> Funcoes(SQLiteConnection conexao)
         {
-            // T-SQL GETDATE(): local time, written as System.Data.SQLite writes a DateTime.
-            yield return Escalar("GETDATE", 0, a => Data(DateTime.Now));
             yield return Escalar("GETUTCDATE", 0, a => Data(DateTime.UtcNow));
             // EF's DateTime.Now (see ConfiguracaoDoEF): the provider turns a call named GETDATE into UTC.
             yield return Escalar("LOCAL_NOW", 0, a => Data(DateTime.Now));
             yield return Escalar("PATINDEX", 2, a => Nulo(a[0]) || Nulo(a[1])
                 ? (object)DBNull.Value
                 : PatIndex(Convert.ToString(a[0], CultureInfo.InvariantCulture), Convert.ToString(a[1], CultureInfo.InvariantCulture)));
-            // SQL Server's CHARINDEX(find, text[, start]): 1-based, 0 when absent, case ignored.
+            // SQL Server's CHARINDEX(find, text[, start]): 1-based, 0 when absent, case and accents ignored
+            // (an accent-insensitive collation).
             yield return Escalar("CHARINDEX", 2, a => CharIndex(a, 1));
             yield return Escalar("CHARINDEX", 3, a => CharIndex(a, Nulo(a[2]) ? 1 : Convert.ToInt32(a[2])));
             // Casts to text in EF queries (x.ToString()); see ConfiguracaoDoEF.
@@ -305,7 +304,7 @@ namespace selsalio.infraestrutura.Persistencia.EF
             if (procurado.Length == 0) return 0;
             var de = Math.Max(inicio, 1) - 1;
             if (de >= texto.Length) return 0;
-            return CultureInfo.InvariantCulture.CompareInfo.IndexOf(texto, procurado, de, CompareOptions.IgnoreCase) + 1;
+            return CultureInfo.InvariantCulture.CompareInfo.IndexOf(texto, procurado, de, CompareOptions.IgnoreCase | CompareOptions.IgnoreNonSpace) + 1;
         }
 
         private static string SplitJson(string texto, string separador)
