@@ -13,9 +13,9 @@
 // CHARINDEX is a SQL function registered by BancoDeDados; int = nvarchar comparisons
 // work through SQLite's column affinity.
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Text;
+using selsalio.infraestrutura.Persistencia.EF;
 
 namespace System.Data.SqlClient
 {
@@ -260,7 +260,7 @@ namespace System.Data.SqlClient
         /// <summary>SQL Server reads GETDATE() once per statement: every row gets the same time.</summary>
         private static List<Token> FixarGetDate(List<Token> tokens)
         {
-            var agora = new Token(Tipo.Texto, "'" + DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture) + "'");
+            var agora = new Token(Tipo.Texto, "'" + BancoDeDados.Data(DateTime.Now) + "'");
             var resultado = new List<Token>(tokens);
             for (var i = 0; i < resultado.Count; i++)
             {

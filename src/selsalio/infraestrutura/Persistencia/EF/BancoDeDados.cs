@@ -268,7 +268,8 @@ namespace selsalio.infraestrutura.Persistencia.EF
 
         private static bool Nulo(object valor) => valor == null || valor is DBNull;
 
-        private static string Data(DateTime data) =>
+        /// <summary>A DateTime as the SQL functions and the T-SQL translation write it.</summary>
+        internal static string Data(DateTime data) =>
             data.ToString("yyyy-MM-dd HH:mm:ss.FFFFFFF", CultureInfo.InvariantCulture);
 
         private static DateTime LerData(object valor)
