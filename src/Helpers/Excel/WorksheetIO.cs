@@ -13,13 +13,12 @@ namespace Helpers.Excel
     {
         /// <summary>
         /// Creates the output at path from templatePath, and the action can change the sheets.
-        /// OpenOrCreate does not truncate, so bytes from a longer existing file can be left at the
-        /// end.
+        /// An existing file at path is truncated before it is written.
         /// </summary>
         public static void Write(string templatePath, string path, Action<ExcelWorksheets> action)
         {
-			using (var file = new FileStream(templatePath, FileMode.Open, FileAccess.ReadWrite))
-				using (var outputStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite))
+			using (var file = new FileStream(templatePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+				using (var outputStream = new FileStream(path, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite))
 					using (var excelPackage = new ExcelPackage(outputStream, file))
 					{
 						var worksheets = excelPackage.Workbook.Worksheets;
@@ -31,8 +30,8 @@ namespace Helpers.Excel
 		}
 
         /// <summary>
-        /// Calls the action once for each row from firstRow through the last used row. Dimension is
-        /// null on an empty sheet.
+        /// Calls the action once for each row from firstRow through the last used row. An empty
+        /// sheet has no Dimension and no rows to read.
         /// </summary>
         public static void Read(string path, int worksheetIndex, Action<int, ExcelWorksheet> action, int firstRow)
         {
@@ -40,7 +39,7 @@ namespace Helpers.Excel
 				using (var package = new ExcelPackage(inputStreamFromWebRequest))
 				{
 					var worksheet = package.Workbook.Worksheets[worksheetIndex];
-					var end = worksheet.Dimension.End.Row;
+					var end = worksheet.Dimension == null ? firstRow - 1 : worksheet.Dimension.End.Row;
 
                     for (int rowNum = firstRow; rowNum <= end; rowNum++)
                     {
@@ -63,7 +62,7 @@ namespace Helpers.Excel
 					package.Load(stream);
 					var ws = package.Workbook.Worksheets[worksheetPosition];
 
-					for (var rowNum = firstRow; rowNum <= ws.Dimension.End.Row; rowNum++)
+					for (var rowNum = firstRow; ws.Dimension != null && rowNum <= ws.Dimension.End.Row; rowNum++)
 					{
 						var data = new Dictionary<string, string>();
 
