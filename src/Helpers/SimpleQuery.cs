@@ -88,6 +88,8 @@ namespace Helpers
 
 			using (IDbConnection connection = CreateConnection())
 			{
+				if (connString != null)
+					connection.ConnectionString = connString;
 				using (IDbCommand command = CreateCommand())
 				{
 					if (parameters != null)
@@ -302,6 +304,7 @@ namespace Helpers
 						// A failing statement is logged and skipped. Later statements still run,
 						// and rows already collected are kept.
 						_log.Error(ex);
+						connection.Close();
 					}
 
 				}
