@@ -135,7 +135,7 @@ namespace LgController
             RetornoDeAPI retornoDaAPI = new RetornoDeAPI(list, paginacao);
 
             // Retorna o Json desse objeto
-            return Json(retornoDaAPI);
+            return Json(retornoDaAPI, JsonRequestBehavior.AllowGet);
         }
 
         public JsonResult ReturnObject(object obj)
@@ -152,7 +152,8 @@ namespace LgController
                         },
                         Formatting = Formatting.Indented,
                     
-                    }));
+                    }),
+                JsonRequestBehavior.AllowGet);
 
             returnJson.MaxJsonLength = int.MaxValue;
 
