@@ -39,11 +39,24 @@ namespace LgConversor
                 novoCurso.Segmentacao = cursoExtracurricular.First().Segmentacao;
                 novoCurso.Nivel = cursoExtracurricular.First().Nivel;
                 novoCurso.Tipo = cursoExtracurricular.First().Tipo;
-                // DateTime.Parse throws on an empty or unparseable date and uses the current
-                // culture, so date validity is not reported through listaErros.
-                novoCurso.DataConclusao = DateTime.Parse(cursoExtracurricular.First().DataConclusao);
+                // Dates are parsed with the current culture; an empty or unparseable date is
+                // reported through listaErros.
+                DateTime dataConclusao, dataInicio;
+                if (DateTime.TryParse(cursoExtracurricular.First().DataConclusao, out dataConclusao))
+                    novoCurso.DataConclusao = dataConclusao;
+                else
+                {
+                    listaErros.Add(new ConceitoValidacaoImportacao() { Linha = cursoExtracurricular.First().Linha, Conceito = "Data de Conclusão", Mensagem = "Data inválida" });
+                    possuiErro = true;
+                }
                 novoCurso.TipoDoCurso = cursoExtracurricular.First().TipoDoCurso;
-                novoCurso.DataInicio = DateTime.Parse(cursoExtracurricular.First().DataInicio);
+                if (DateTime.TryParse(cursoExtracurricular.First().DataInicio, out dataInicio))
+                    novoCurso.DataInicio = dataInicio;
+                else
+                {
+                    listaErros.Add(new ConceitoValidacaoImportacao() { Linha = cursoExtracurricular.First().Linha, Conceito = "Data de Início", Mensagem = "Data inválida" });
+                    possuiErro = true;
+                }
                 novoCurso.DataReteste = String.IsNullOrEmpty(cursoExtracurricular.First().DataReteste) ? (DateTime?)null : DateTime.Parse(cursoExtracurricular.First().DataReteste);
                 novoCurso.Fornecedores = new List<NomeId>() { new NomeId() { Nome = cursoExtracurricular.First().Fornecedor } };
                 novoCurso.NaoPermitirUsuarioAlterar = cursoExtracurricular.First().NaoPermitirUsuarioAlterar;
@@ -98,6 +111,20 @@ namespace LgConversor
                 // failure, so that each missing document is reported on its own row.
                 foreach (var curso in cursoExtracurricular)
                 {
+                    // The first row's dates were reported with the course above.
+                    DateTime dataConclusaoAluno = default(DateTime), dataInicioAluno = default(DateTime);
+                    if (curso.DataConclusao != null && !DateTime.TryParse(curso.DataConclusao, out dataConclusaoAluno))
+                    {
+                        possuiErro = true;
+                        if (!ReferenceEquals(curso, cursoExtracurricular.First()))
+                            listaErros.Add(new ConceitoValidacaoImportacao() { Linha = curso.Linha, Conceito = "Data de Conclusão", Mensagem = "Data inválida" });
+                    }
+                    if (curso.DataInicio != null && !DateTime.TryParse(curso.DataInicio, out dataInicioAluno))
+                    {
+                        possuiErro = true;
+                        if (!ReferenceEquals(curso, cursoExtracurricular.First()))
+                            listaErros.Add(new ConceitoValidacaoImportacao() { Linha = curso.Linha, Conceito = "Data de Início", Mensagem = "Data inválida" });
+                    }
                     var especUsuario = SpecFactory.Create<UsuarioPorDocumentoSpec>(servico);
                     especUsuario.DefineParameters(curso.TipoDocumento, curso.Documento);
                     var usuario = especUsuario.FirstOrDefault() as Usuario;
@@ -110,8 +137,8 @@ namespace LgConversor
                             TipoDocumento = usuario.DocumentoTipo,
                             Nome = usuario.Nome,
                             Status = curso.Status,
-                            DataConclusao = Convert.ToDateTime(curso.DataConclusao),
-                            DataInicio = Convert.ToDateTime(curso.DataInicio),
+                            DataConclusao = dataConclusaoAluno,
+                            DataInicio = dataInicioAluno,
                             Origem = curso.Tipo,
                             Segmentacao = curso.Segmentacao,
                             CargaHoraria = curso.CargaHoraria,
