@@ -129,10 +129,9 @@ namespace LgConversor
                 regras.Add(regra);
                 if (regraDaTela.Tipo == LgEnum.EnumTipoDeEntidade.UsuarioIncluir)
                 {
-                    // After a specific-person rule, the counter moves past that rule's line. This
-                    // overrides the running maximum, so the next number depends on the order of
-                    // the stored rules.
-                    linhaAtual = regraDaTela.Linha + 1;
+                    // After a specific-person rule, the counter moves past that rule's line, but
+                    // never below the running maximum.
+                    linhaAtual = regraDaTela.Linha + 1 > linhaAtual ? regraDaTela.Linha + 1 : linhaAtual;
                 }
             }
 
@@ -518,7 +517,8 @@ namespace LgConversor
                             TipoDeValor = regraGeral.TipoDeValor,
                             TipoDeValorNome = regraGeral.TipoDeValorNome,
                             Valor = regraGeral.Valor,
-                            ConsiderarHierarquia = regraGeral.ConsiderarHierarquia
+                            ConsiderarHierarquia = regraGeral.ConsiderarHierarquia,
+                            SeguirVisibilidade = regraGeral.SeguirVisibilidade
                         };
 
                         regrasEspecificas.Add(regra);
