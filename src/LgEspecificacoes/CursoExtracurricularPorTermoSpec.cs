@@ -67,8 +67,8 @@ namespace LgEspecificacoes
 			else
 			{
 				if (!string.IsNullOrEmpty(this.Termo)) { query = query.Where(curso => curso.Nome.ToLower().Contains(this.Termo)); }
-				if (!this.Origem.Equals(LgEnumeradores.EnumTipoDeIniciativa.Nenhum.ToString())) { portifolios = portifolios.Where(portifolio => this.Origem.Equals(portifolio.Origem)); }
-				if (!this.Segmentacao.Equals(LgEnumeradores.EnumTipoDeSegmentacao.Nenhum.ToString())) { portifolios = portifolios.Where(portifolio => this.Segmentacao.Equals(portifolio.Segmentacao)); }
+				if (this.Origem != null && !this.Origem.Equals(LgEnumeradores.EnumTipoDeIniciativa.Nenhum.ToString())) { portifolios = portifolios.Where(portifolio => this.Origem.Equals(portifolio.Origem)); }
+				if (this.Segmentacao != null && !this.Segmentacao.Equals(LgEnumeradores.EnumTipoDeSegmentacao.Nenhum.ToString())) { portifolios = portifolios.Where(portifolio => this.Segmentacao.Equals(portifolio.Segmentacao)); }
 			}
 
 			// The workload filter applies with or without an id. Zero or below means no filter,
