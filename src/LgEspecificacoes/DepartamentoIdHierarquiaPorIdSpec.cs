@@ -44,8 +44,8 @@ namespace LgEspecificacoes
         }
         public override IOrderedQueryable<IdHierarquia> Order(IQueryable<IdHierarquia> query)
         {
-            // This orders by the whole projected object rather than by a single column.
-            return query.OrderBy(x => x);
+            // This orders by the id column.
+            return query.OrderBy(x => x.Id);
         }
 
     }
