@@ -23,7 +23,8 @@ namespace LgEspecificacoes
         {
             IQueryable<EmpresaTraducao> empresaTraducaoQuery = Get<EmpresaTraducao>();
 
-            query = query.Where(empresa => empresa.Status.Equals("Ativa"));
+            if (somenteAtivas)
+                query = query.Where(empresa => empresa.Status.Equals("Ativa"));
             var resultQuery = query
                     .Join(
                         empresaTraducaoQuery,
