@@ -32,7 +32,10 @@ namespace LgEspecificacoes
         {
             var traducoes = Get<T_OrgaoResponsavelTraducao>();
 
-            query = query.Where(orgaoResponsavel => orgaoResponsavel.Status.Equals("Ativo"));
+            if (somenteAtivas)
+            {
+                query = query.Where(orgaoResponsavel => orgaoResponsavel.Status.Equals("Ativo"));
+            }
 
             // Inner join: a body with no translation in the current language is left out, and each
             // matching translation gives one row.
