@@ -45,7 +45,7 @@ namespace LgEspecificacoes
 				Id = x.publicoAlvo.Id,
 				Nome = x.traducao.Nome,
 				IdPai = x.publicoAlvo.IdPai,
-				Identificador = x.publicoAlvo.Id.ToString() ?? string.Empty
+				Identificador = x.publicoAlvo.IdentificadorCliente ?? string.Empty
 			});
 		}
 
