@@ -19,8 +19,9 @@ namespace LgEspecificacoes
 
         public override IQueryable<Usuario> Where(IQueryable<Usuario> query)
         {
-            return query.Where(x => (x.Login.Equals(Usuario, StringComparison.InvariantCultureIgnoreCase) ||
-                x.Email.Equals(Usuario, StringComparison.InvariantCultureIgnoreCase)) && x.Senha == Senha);
+            var usuario = Usuario == null ? null : Usuario.ToLower();
+            return query.Where(x => (x.Login.ToLower() == usuario ||
+                x.Email.ToLower() == usuario) && x.Senha == Senha);
         }
 
         public override IOrderedQueryable<Usuario> Order(IQueryable<Usuario> query)
