@@ -363,7 +363,7 @@ namespace LgEspecificacoes
                     Cargo = "",
                     IdPais = 0,
                     Pais = "",
-                    IdUnidade = 0,
+                    IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
                     CentroCusto = "",
                     IdCentroCusto = 0,

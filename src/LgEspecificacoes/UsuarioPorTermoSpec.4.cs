@@ -224,8 +224,7 @@ namespace LgEspecificacoes
                     Unidade = resultado.unidade.Nome,
                 });
 
-            // Branch with only a unit; IdUnidade is set to 0 here while Unidade keeps the
-            // translated unit name.
+            // Branch with only a unit.
             var semEmpresaEPosicao = query
                 .Join(unidadeTraducaoQuery, usuarios => usuarios.IdEmpresaUnidade, unidade => unidade.IdEmpresaUnidade, (usuarios, unidade) => new { usuarios, unidade })
                 .GroupJoin(paisTraducaoQuery, entidade => entidade.usuarios.IdPais, pais => pais.IdPais, (entidade, pais) => new { entidade.usuarios, entidade.unidade, pais })
@@ -246,7 +245,7 @@ namespace LgEspecificacoes
                     Cargo = "",
                     IdPais = 0,
                     Pais = "",
-                    IdUnidade = 0,
+                    IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
                 });
 
