@@ -102,14 +102,14 @@ namespace LgEspecificacoes
                     IdCargo = (int)resultado.IdCargo,
                     Cargo = resultado.Cargo,
                     IdPais = resultado.IdPais ?? 0,
-                    Pais = resultado.Nome,
+                    Pais = resultado.PaisNome,
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.Nome
+                    Unidade = resultado.EmpresaUnidade
                 });
             
             var usuariosPosicaoEmpUnidadeSemPais = vPosicao
                 .Where(x => x.IdPais == null && x.IdPosicao > 0 && x.IdEmpresaUnidade != null && x.IdIdioma == idioma.Id)
-                .SelectMany(resultado => resultado.PaisNome.DefaultIfEmpty(), (resultado, pais) => new VMUsuarioBasico
+                .Select(resultado => new VMUsuarioBasico
                 {
                     IdPessoa = resultado.IdPessoa,
                     Matricula = resultado.Matricula,
@@ -126,12 +126,12 @@ namespace LgEspecificacoes
                     IdPais = 0,
                     Pais = "",
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.Nome
+                    Unidade = resultado.EmpresaUnidade
                 });
 
             var usuariosPosicaoEmpPaisSemUnidade = vPosicao
                 .Where(x => x.IdEmpresaUnidade == null && x.IdPosicao > 0 && x.IdPais != null && x.IdIdioma == idioma.Id)
-                .SelectMany(resultado => resultado.EmpresaUnidade.DefaultIfEmpty(), (resultado, unidade) => new VMUsuarioBasico 
+                .Select(resultado => new VMUsuarioBasico 
                 {
                     IdPessoa = resultado.IdPessoa,
                     Matricula = resultado.Matricula,
@@ -177,7 +177,7 @@ namespace LgEspecificacoes
             // company, job title and department filters below compare against those zeros.
             var usuariosSemPosicaoEmpUnidadePais = vPosicao
                 .Where(resultado => resultado.IdPosicao == 0 && resultado.IdPais != null && resultado.IdEmpresaUnidade != null && resultado.IdIdioma == idioma.Id)
-                .SelectMany(resultado => resultado.Matricula.DefaultIfEmpty(), (resultado, posicao) => new VMUsuarioBasico
+                .Select(resultado => new VMUsuarioBasico
                 {
                     IdPessoa = resultado.IdPessoa,
                     Matricula = resultado.Matricula,
@@ -199,7 +199,7 @@ namespace LgEspecificacoes
             
             var usuariosSemPosicaoEmpPais = vPosicao
                 .Where(resultado => resultado.IdPosicao == 0 && resultado.IdPais == null && resultado.IdEmpresaUnidade != null && resultado.IdIdioma == idioma.Id)
-                .SelectMany(resultado => resultado.PaisNome.DefaultIfEmpty(), (resultado, pais) => new VMUsuarioBasico 
+                .Select(resultado => new VMUsuarioBasico
                 {
                     IdPessoa = resultado.IdPessoa,
                     Matricula = resultado.Matricula,
@@ -215,15 +215,15 @@ namespace LgEspecificacoes
                     Cargo = "",
                     IdPais = 0,
                     Pais = "",
-                    IdUnidade = 0,
-                    Unidade = resultado.Nome
+                    IdUnidade = resultado.IdEmpresaUnidade ?? 0,
+                    Unidade = resultado.EmpresaUnidade
                 });
 
             // Also takes rows whose unit is 0, which a branch requiring a non-null unit can take
             // too. Distinct collapses such rows only when every projected field is equal.
             var usuariosSemPosicaoEmpUnidade = vPosicao
                 .Where(resultado => resultado.IdPosicao == 0 && (resultado.IdEmpresaUnidade == 0 || resultado.IdEmpresaUnidade == null) && resultado.IdPais != null && resultado.IdIdioma == idioma.Id)
-                .SelectMany(resultado => resultado.EmpresaUnidade.DefaultIfEmpty(), (resultado, unidade) => new VMUsuarioBasico
+                .Select(resultado => new VMUsuarioBasico
                 {
                     IdPessoa = resultado.IdPessoa,
                     Matricula = resultado.Matricula,
