@@ -356,7 +356,7 @@ namespace LgEspecificacoes
                     Cargo = "",
                     IdPais = 0,
                     Pais = "",
-                    IdUnidade = 0,
+                    IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
                 });
 
