@@ -57,11 +57,11 @@ namespace LgImportacao
             if (tipoImportacao == typeof(RegrasImportacao))
             {
                 // Every rule header cell must match its text exactly, including case and accents.
-                if (!ObjetoRegrasValidacao.EmpresaCodigo.Equals("Código da Empresa") || !ObjetoRegrasValidacao.EmpresaNome.Equals("Nome da Empresa") ||
-                    !ObjetoRegrasValidacao.CargoCodigo.Equals("Código do Cargo") || !ObjetoRegrasValidacao.CargoNome.Equals("Nome do Cargo") ||
-                    !ObjetoRegrasValidacao.DepartamentoCodigo.Equals("Código do Departamento") || !ObjetoRegrasValidacao.DepartamentoNome.Equals("Nome do Departamento") ||
-                    !ObjetoRegrasValidacao.NivelCargoCodigo.Equals("Código do Nível de Cargo") || !ObjetoRegrasValidacao.NivelCargoNome.Equals("Nome do Nível de Cargo") ||
-                    !ObjetoRegrasValidacao.UnidadeCodigo.Equals("Código da Unidade") || !ObjetoRegrasValidacao.UnidadeNome.Equals("Nome da Unidade"))
+                if (!"Código da Empresa".Equals(ObjetoRegrasValidacao.EmpresaCodigo) || !"Nome da Empresa".Equals(ObjetoRegrasValidacao.EmpresaNome) ||
+                    !"Código do Cargo".Equals(ObjetoRegrasValidacao.CargoCodigo) || !"Nome do Cargo".Equals(ObjetoRegrasValidacao.CargoNome) ||
+                    !"Código do Departamento".Equals(ObjetoRegrasValidacao.DepartamentoCodigo) || !"Nome do Departamento".Equals(ObjetoRegrasValidacao.DepartamentoNome) ||
+                    !"Código do Nível de Cargo".Equals(ObjetoRegrasValidacao.NivelCargoCodigo) || !"Nome do Nível de Cargo".Equals(ObjetoRegrasValidacao.NivelCargoNome) ||
+                    !"Código da Unidade".Equals(ObjetoRegrasValidacao.UnidadeCodigo) || !"Nome da Unidade".Equals(ObjetoRegrasValidacao.UnidadeNome))
                 {
 
                     LgGlobalizeValidationException mensagemErro = new LgGlobalizeValidationException("regrasCabecalho", false, new string[] { string.Empty });
@@ -83,7 +83,7 @@ namespace LgImportacao
             {
                 // The document-type header only needs to contain its text, but the document header
                 // must match exactly.
-                if (!ObjetoUsuarioEspecificoValidacao.TipoDocumento.Contains("TIPO DOCUMENTO *") || !ObjetoUsuarioEspecificoValidacao.Documento.Equals("DOCUMENTO *"))
+                if (!(ObjetoUsuarioEspecificoValidacao.TipoDocumento?.Contains("TIPO DOCUMENTO *") ?? false) || !"DOCUMENTO *".Equals(ObjetoUsuarioEspecificoValidacao.Documento))
                 {
                     LgGlobalizeValidationException mensagemErro = new LgGlobalizeValidationException("usuarioCabecalho", false, new string[] { string.Empty });
 
