@@ -8,7 +8,6 @@ namespace LgModel
   using LgEnumeradores;
 
   using Newtonsoft.Json;
-  using Newtonsoft.Json.Converters;
 
   /// <summary>
   /// Classe de modelo para a tabela CURSO no banco de dados. 
@@ -37,7 +36,6 @@ namespace LgModel
     /// Propriedade que representa a situção ao qual o curso pertence na tela de cadastro de cursos.
     /// </summary>
     [JsonProperty("status")]
-    [JsonConverter(typeof(StringEnumConverter))]
     public string Status { get; set; }
 
     /// <summary>
