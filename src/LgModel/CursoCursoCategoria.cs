@@ -9,7 +9,7 @@ namespace LgModel
     /// </summary>
     public class CursoCursoCategoria : LgIdEntity
     {
-        [JsonProperty("curso__id")]
+        [JsonProperty("curso_id")]
         [ForeignKey("Curso")]
         public int IdCurso { get; set; }
 
