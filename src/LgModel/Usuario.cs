@@ -54,15 +54,14 @@ namespace LgModel
             }
         }
         /// <summary>
-        /// Reading this throws InvalidOperationException when EnumDocumentoTipo is null, because of
-        /// the .Value call.
+        /// Null when EnumDocumentoTipo is null.
         /// </summary>
         [NotMapped]
         public Documento DocumentoCompleto
         {
             get
             {
-                return new Documento(Documento, EnumDocumentoTipo.Value);
+                return EnumDocumentoTipo.HasValue ? new Documento(Documento, EnumDocumentoTipo.Value) : null;
             }
         }
         
