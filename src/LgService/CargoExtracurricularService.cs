@@ -75,8 +75,20 @@ namespace LgService
 				var specCargoTrad = CreateSpec<CargoTraducaoPorIdCargoSpec>();
 				specCargoTrad.DefineParameters(cargoModel.Id, ObtenhaIdiomaCorrente().Id);
 				CargoTraducao itemExistente = specCargoTrad.FirstOrDefault() as CargoTraducao;
-				itemExistente.Nome = cargoModel.Nome;
-				var retornoTraducao = CargoTraducaoService.Update(itemExistente);
+				if (itemExistente == null)
+				{
+					CargoTraducaoService.Add(new CargoTraducao
+					{
+						IdCargo = cargoExistente.Id,
+						Nome = cargoModel.Nome,
+						IdIdioma = ObtenhaIdiomaCorrente().Id
+					});
+				}
+				else
+				{
+					itemExistente.Nome = cargoModel.Nome;
+					var retornoTraducao = CargoTraducaoService.Update(itemExistente);
+				}
 
 				// The changes are saved before the procedure runs, so the procedure reads the
 				// updated position and translation.
