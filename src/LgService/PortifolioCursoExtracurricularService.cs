@@ -126,7 +126,8 @@ namespace LgService
 
                 if (findEntity != null)
                 {
-                    return this.Editar(entidade);
+                    entidade.Id = findEntity.Id;
+                    return this.Update(entidade);
                 }
 
                 var result = this.Add(entidade);
