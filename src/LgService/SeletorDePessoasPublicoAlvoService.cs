@@ -200,12 +200,12 @@ namespace LgService
                     if (!testeMockado &&
                         usuariosAtualmenteNoPublico.Any())
                     {
-                        IEnumerable<long> idsParaFinalizar = usuariosAtualmenteNoPublico.Select(registro => registro.Id);
+                        IEnumerable<long> idsParaFinalizar = usuariosAtualmenteNoPublico.Where(upa => !(upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())).Select(registro => registro.Id);
 
 
-                        // Memberships with SeguirVisibilidade and a grace period are also passed
-                        // to the visibility-aware finalizer, on top of the plain finalization
-                        // above.
+                        // Memberships with SeguirVisibilidade and a grace period go to the
+                        // visibility-aware finalizer instead of the plain one, which would clear
+                        // SeguirVisibilidade.
                         IEnumerable<long> idsRegistrosParaFinalizarComVisibilidade = usuariosAtualmenteNoPublico.Where(upa => upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())
                                                                                                                  .Select(upa => upa.Id);
                         this.UsuarioPublicoAlvoService.AdicionarUsuariosTemporarioBulkDapper(idsParaFinalizar, idPublicoAlvo, "Finalizar", idFila);
@@ -272,7 +272,7 @@ namespace LgService
                 // qttdSelecionados.
                 IEnumerable<int> usuariosSeguirVisibilidade = listaDeUsuarioAExcluir_idsUsuario.Except(usuariosSeguirVisibilidadeIdAuxiliar.Select(upa => upa.IdUsuario).Distinct()).Distinct();
 
-                IEnumerable<long> idsRegistrosParaFinalizar = idUsuarioPublicoAlvoAExcluir.Distinct();
+                IEnumerable<long> idsRegistrosParaFinalizar = idUsuarioPublicoAlvoAExcluir.Except(usuariosSeguirVisibilidadeIdAuxiliar.Select(upa => upa.Id)).Distinct();
 
                 // Adds the new members and the removed members without a grace period. For
                 // example, 3 added and 2 such removals give 5.
@@ -551,7 +551,7 @@ namespace LgService
                         }
                         else
                         {
-                            sprocExec = string.Format(strProc);
+                            sprocExec = strProc;
                         }
                         command.CommandText = sprocExec;
                         // int.MaxValue seconds makes the timeout effectively unlimited, for long
