@@ -77,10 +77,22 @@ namespace LgService
                 specTraducao.DefineParameters(unidadeModel.Id, ObtenhaIdiomaCorrente().Id);
                 UnidadeTraducao unidadeTraducao = specTraducao.FirstOrDefault() as UnidadeTraducao;
 
-                // Throws if the unit has no translation row in the current language, after the
-                // unit update has been staged.
-                unidadeTraducao.Nome = unidadeModel.Nome;
-                var traducaoEditada = UnidadeTraducaoService.Update(unidadeTraducao);
+                // A translation row is created when the unit has none in the current language.
+                if (unidadeTraducao == null)
+                {
+                    unidadeTraducao = new UnidadeTraducao()
+                    {
+                        IdEmpresaUnidade = unidade.Id,
+                        Nome = unidadeModel.Nome,
+                        IdIdioma = ObtenhaIdiomaCorrente().Id
+                    };
+                    UnidadeTraducaoService.Add(unidadeTraducao);
+                }
+                else
+                {
+                    unidadeTraducao.Nome = unidadeModel.Nome;
+                    var traducaoEditada = UnidadeTraducaoService.Update(unidadeTraducao);
+                }
 
                 // Changes are saved first so the procedure reads the updated rows.
                 base.SaveChanges();
@@ -193,16 +205,14 @@ namespace LgService
 
                 var specT_UnidadeTraducao = CreateSpec<UnidadeT_TraducaoPorIdUnidadeSpec>();
                 specT_UnidadeTraducao.DefineParameters(idUnidade);
-                var t_unidadeTraducao = specT_UnidadeTraducao.FirstOrDefault() as T_UnidadeTraducao;
-                // The denormalised row is removed before the unit it depends on.
-                T_UnidadeTraducaoService.RemoveRange(new[] { t_unidadeTraducao });
+                // The denormalised rows, one per language, are removed before the unit they
+                // depend on.
+                T_UnidadeTraducaoService.RemoveRange(specT_UnidadeTraducao);
 
-                // Only the first translation the spec returns is removed here.
+                // Every translation the spec returns is removed here.
                 var specUnidadeTraducao = CreateSpec<UnidadeTraducaoPorIdUnidadeSpec>();
                 specUnidadeTraducao.DefineParameters(idUnidade);
-                var unidadeTraducao = specUnidadeTraducao.FirstOrDefault() as UnidadeTraducao;
-
-                UnidadeTraducaoService.RemoveRange(new[] { unidadeTraducao });
+                UnidadeTraducaoService.RemoveRange(specUnidadeTraducao);
                 // Dependents are saved before the unit is removed so foreign keys do not block the
                 // delete.
                 base.SaveChanges();
