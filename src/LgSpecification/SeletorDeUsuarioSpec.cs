@@ -741,7 +741,8 @@ namespace LgSpecification
 
                 if (CidadesId.Any())
                 {
-                    query = queryPais.Where(x => CidadesId.Contains(x.cidade.Id)).Select(x => x.retorno.filtro.modelUsuario);
+                    queryPais = queryPais.Where(x => CidadesId.Contains(x.cidade.Id));
+                    query = queryPais.Select(x => x.retorno.filtro.modelUsuario);
                 }
 
                 // This branch rebuilds query from queryPais, so its result comes from the joined
