@@ -138,6 +138,7 @@ namespace LgValidation
         {
             ValidacoesCRUD(entity, idioma);
             ValidacaoDuplicidadeNasLinhas(entity);
+            base.RunTheContextValidation();
         }
 
         /// <summary>
@@ -187,7 +188,8 @@ namespace LgValidation
             var regrasPeloIdDaLinha = entity.Regras
                 .Where(regra => regra.Tipo == EnumTipoDeEntidade.UsuarioIncluir)
                 .GroupBy(regra => regra.Linha)
-                .Where(agrupamento => agrupamento.Count() > 1);
+                .Where(agrupamento => agrupamento.Count() > 1)
+                .ToList();
 
             // Despite the variable name, this grouping holds every rule type except
             // UsuarioIncluir, one group per Linha value.
@@ -217,8 +219,8 @@ namespace LgValidation
                 // line 5 become lines 6, 7, 8 and 9.
                 var proximoIdLinha = regrasPeloIdDaLinha.Max(agrupamento => agrupamento.Key);
 
-                // regrasPeloIdDaLinha is a deferred query, so Count() and ElementAt(i) re-run it
-                // on the current Linha values each time.
+                // regrasPeloIdDaLinha is materialized, so renumbering does not change the groups
+                // visited by Count() and ElementAt(i).
                 for (int i = 0; i < regrasPeloIdDaLinha.Count(); i++)
                 {
                     var agrupamento = regrasPeloIdDaLinha.ElementAt(i);
@@ -601,9 +603,17 @@ namespace LgValidation
             var regrasUsuario = entidade.Regras.Where(reg => reg.Tipo == EnumTipoDeEntidade.UsuarioIncluir && reg.TipoDeValor == EnumTipoDeValorDePublicoAlvo.Identificador).ToList();
             if (regrasUsuario.Any())
             {
-                // int.Parse is used here because UsuarioIncluir rules skipped the TryParse check
-                // above; a non-numeric value throws.
-                var idsUsuariosIncluir = regrasUsuario.Select(reg => int.Parse(reg.Valor));
+                // UsuarioIncluir rules skipped the TryParse check above, so a non-numeric value is
+                // reported here and left out of the lookup.
+                var idsUsuariosIncluir = new List<int>();
+                for (int r = 0; r < regrasUsuario.Count; r++)
+                {
+                    int idUsuario;
+                    if (int.TryParse(regrasUsuario[r].Valor, out idUsuario))
+                        idsUsuariosIncluir.Add(idUsuario);
+                    else
+                        AddInconsistency(new JsonIncorrectFieldValueLgValidationException($"regras[{r + 1}].Identificador", regrasUsuario[r].Valor));
+                }
 
                 var filterUsuarios = SpecFactory.Create<UsuarioExistenteIdPorIdsSpec>(Service);
                 filterUsuarios.DefineParameters(idsUsuariosIncluir);
