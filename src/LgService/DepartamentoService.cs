@@ -159,13 +159,13 @@ namespace LgService
                 LgModel.Departamento Departamento = Validation.Remocao(id);
 
                 var t_DepartamentoTraducaoPorIdDepartamentoSpec = this.CreateSpec<DepartamentoT_TraducaoPorIdDepartamentoSpec>();
-                // The second argument is fixed at 1 here and in the translation lookups below.
-                t_DepartamentoTraducaoPorIdDepartamentoSpec.DefineParameters(Departamento.Id, 1);
+                // Without a language, the rows of every language are removed.
+                t_DepartamentoTraducaoPorIdDepartamentoSpec.DefineParameters(Departamento.Id);
                 T_DepartamentoTraducaoService.RemoveRange(t_DepartamentoTraducaoPorIdDepartamentoSpec);
                 base.SaveChanges();
 
                 var departamentoTraducaoPorIdDepartamentoSpec = this.CreateSpec<DepartamentoTraducaoPorIdDepartamentoSpec>();
-                departamentoTraducaoPorIdDepartamentoSpec.DefineParameters(Departamento.Id, 1);
+                departamentoTraducaoPorIdDepartamentoSpec.DefineParameters(Departamento.Id);
                 DepartamentoTraducaoService.RemoveRange(departamentoTraducaoPorIdDepartamentoSpec);
                 base.SaveChanges();
 
@@ -224,12 +224,17 @@ namespace LgService
 
                 var departamentoTraducaoPorIdDepartamentoSpec = this.CreateSpec<DepartamentoTraducaoPorIdDepartamentoSpec>();
                 departamentoTraducaoPorIdDepartamentoSpec.DefineParameters(departamentoModel.Id, 1);
-                // Expects an existing translation row: a department without one fails on the next
-                // line.
+                // A department with no translation row in language 1 gets one.
                 var departamentoTraducao = departamentoTraducaoPorIdDepartamentoSpec.FirstOrDefault() as LgModel.DepartamentoTraducao;
-                departamentoTraducao.Nome = departamentoModel.Nome;
-
-                var retorno = DepartamentoTraducaoService.Update(departamentoTraducao);
+                if (departamentoTraducao == null)
+                {
+                    DepartamentoTraducaoService.Add(new LgModel.DepartamentoTraducao { IdDepartamento = departamento.Id, Nome = departamentoModel.Nome, IdIdioma = 1 });
+                }
+                else
+                {
+                    departamentoTraducao.Nome = departamentoModel.Nome;
+                    var retorno = DepartamentoTraducaoService.Update(departamentoTraducao);
+                }
                 base.SaveChanges();
 
                 // The translation procedure is run again after the save so it sees the new name.
