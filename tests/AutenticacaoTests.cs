@@ -9,7 +9,10 @@ namespace Infra.Tests
         [Fact]
         public void CadaPessoaRecebeUmTokenComAsSuasClaims()
         {
-            Programa.Execute("INSERT INTO Usuario (IdPessoa, Nome, Login, Email, Perfil, Senha, Documento, DocumentoTipo, Status) VALUES (801, 'Beatriz Token', 'beatriz.token', 'beatriz@local', 'Usuario', 'segredo', '11144477735', 'Cpf', 'Ativo')");
+            Programa.Execute("INSERT INTO Usuario (IdPessoa, Nome, Login, Email, Perfil, Senha, Documento, DocumentoTipo, Status) VALUES (801, 'Beatriz Token', 'beatriz.token', 'beatriz@local', 'Usuario', 'segredo', '11144477735', 'Cpf', 'Ativo')," +
+                " (802, 'Caio Sem Tipo', 'caio.token', 'caio@local', 'Usuario', 'segredo', '123', NULL, 'Ativo')");
+            // Sem tipo de documento, o token também abre as ações.
+            Assert.Equal(200, Programa.Chame("Cargo", "Listagem", Programa.Token("caio.token", "segredo"), Programa.Formulario("parametros", "CurrentPage=0")).Status);
 
             foreach (var (login, senha, id) in new[] { ("admin", "admin", "1"), ("beatriz.token", "segredo", "801") })
             {

@@ -110,13 +110,16 @@ namespace Infra.Tests
             Pessoa("Davi Treino", "44233344405");
             object[] Linha(string titulo, string fornecedor, string documento) =>
                 new object[] { "Empresa", titulo, fornecedor, null, "Tecnica", "10:30", "Instrutor Imp", "Online", "Basico", "01/03/2026", "15/03/2026", null, Cpf, documento, "Aprovado", "9", "true" };
+            // Uma data que não se lê vai para o log, e as outras linhas entram.
+            var dataRuim = Linha("PPT Imp", "Escola Imp", "44233344405");
+            dataRuim[9] = "logo";
             var planilha = Planilha("treinos.xlsx", new object[] { "TIPO", "TITULO" }, new object[] { "*" },
-                Linha("Excel Imp", "Escola Imp", "431.444.777-35"), Linha("Word Imp", "Escola Imp", "44233344405"), Linha(null, "Escola Imp", "44233344405"));
+                Linha("Excel Imp", "Escola Imp", "431.444.777-35"), Linha("Word Imp", "Escola Imp", "44233344405"), Linha(null, "Escola Imp", "44233344405"), dataRuim);
 
             for (var vez = 0; vez < 2; vez++)
             {
                 var importacao = Importe("CursoExtracurricularEspecifico", "ImportarTreinamentos", token, "SpreadsheetCursos", planilha, "success", "log");
-                Assert.Equal((false, "Linha: 5 Conceito: Titulo Mensagem: Campo obrigatório"), (importacao.sucesso, importacao.log.Trim()));
+                Assert.Equal((false, "Linha: 5 Conceito: Titulo Mensagem: Campo obrigatório" + System.Environment.NewLine + "Linha: 6 Conceito: Data de Início Mensagem: Data inválida"), (importacao.sucesso, importacao.log.Trim()));
 
                 // A primeira vez cria as ofertas; importar de novo edita a do mesmo nome, fornecedor e carga horária.
                 foreach (var (curso, pessoa) in new[] { ("Excel Imp", "Carla Treino"), ("Word Imp", "Davi Treino") })

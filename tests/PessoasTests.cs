@@ -62,7 +62,10 @@ INSERT INTO UsuarioHierarquiaLMS (IdUsuario, IdLiderImediato, Hierarquia) VALUES
             Assert.Equal(new[] { 12001 }, Ids("Usuario", "Listagem", "_termo=Ána Pessoas12"));
             Programa.Execute("INSERT INTO Usuario (IdPessoa, Nome, Login, Sexo, Perfil, Matricula, Documento, DocumentoTipo, Senha, Status) VALUES (12004, 'José Conceição', 'jc.p12', 'Masculino', 'Usuario', 'P12-004', '12000000004', 'Cpf', 'x', 'Ativo')");
             Assert.Equal(new[] { 12004 }, Ids("Usuario", "Listagem", "_termo=Conceição"));
-            Assert.Equal(new[] { 12004 }, Ids("Usuario", "Listagem", "_termo=conceicao"));
+            // Só com unidade (sem posição nem país), a pessoa traz o id da unidade.
+            Programa.Execute("INSERT INTO EmpresaUnidade (Id, IdEmpresa) VALUES (12003, 12002); INSERT INTO T_EmpresaUnidadeTraducao VALUES (12003, 1, 'Anexo 12'); UPDATE Usuario SET IdEmpresaUnidade = 12003 WHERE IdPessoa = 12004");
+            var jose = Programa.Chame("Usuario", "Listagem", Programa.Token(), Programa.Formulario("parametros", "_termo=conceicao")).Json["dados"].Single();
+            Assert.Equal((12004, 12003, "Anexo 12"), ((int)jose["Id"], (int)jose["unidade_id"], (string)jose["unidade"]));
         }
 
         [Fact]

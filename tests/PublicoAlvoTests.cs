@@ -34,11 +34,13 @@ namespace Infra.Tests
             var id = Cadastre("PA empresa A", Item("Empresa", "7101"));
             Assert.Equal(new[] { 7001, 7002 }, Membros(id));
             Assert.Contains(RotinasDeTeste.Recebidos, p => (int)p["IdDoConteudo"] == id);
+            // Bruno segue a visibilidade com prazo: ao sair, guarda o SeguirVisibilidade.
+            Programa.Execute($"UPDATE UsuarioPublicoAlvo SET SeguirVisibilidade = 1, PrazoVisibilidadeEmDias = 30 WHERE IdPublicoAlvo = {id} AND IdUsuario = 7002");
 
             var atualizacao = Programa.Chame("PublicoAlvo", "Atualizacao", token, json: $"{{\"Id\":{id},\"titulo\":\"PA empresa A\",\"ativo\":true,\"atualizar_regras\":true,\"regras\":{{\"principais\":{{\"itens\":[{Item("Cargo", "7201")}]}}}}}}");
             Assert.True((bool)atualizacao.Json);
             Assert.Equal(new[] { 7001, 7004 }, Membros(id));
-            Assert.Equal(1, Valor<int>($"SELECT COUNT(*) FROM UsuarioPublicoAlvo WHERE IdPublicoAlvo = {id} AND IdUsuario = 7002 AND DataFinal IS NOT NULL"));
+            Assert.Equal(1, Valor<int>($"SELECT COUNT(*) FROM UsuarioPublicoAlvo WHERE IdPublicoAlvo = {id} AND IdUsuario = 7002 AND DataFinal IS NOT NULL AND SeguirVisibilidade = 1"));
             var desconhecido = Programa.Chame("PublicoAlvo", "Atualizacao", token, json: "{\"Id\":987654,\"titulo\":\"PA nenhum\",\"regras\":{\"principais\":{\"itens\":[]}}}");
             Assert.Contains("Registro 987654 não encontrado", (string)desconhecido.Json["message"]);
 
@@ -79,6 +81,9 @@ namespace Infra.Tests
 
             Assert.False((bool)resposta["success"]);
             Assert.Contains("IdentificadorCliente", (string)resposta["message"]);
+            // Uma pessoa incluída por um identificador que não é número também volta da validação.
+            var pessoaTexto = Programa.Chame("PublicoAlvo", "Cadastro", token, json: $"{{\"titulo\":\"PA pessoa texto\",\"ativo\":true,\"regras\":{{\"principais\":{{\"itens\":[{Item("UsuarioIncluir", "ana")}]}}}}}}", metodo: "GET").Json;
+            Assert.Equal("Valor incorreto para o campo regras[1].Identificador: ana", (string)pessoaTexto["message"]);
         }
 
         [Fact]

@@ -25,9 +25,10 @@ namespace Infra.Tests
 
         /// <summary>
         /// O ciclo comum; devolve o token, a empresa, a linha renomeada (que outra tabela cita) e a removida.
+        /// semNomeNoIdioma, quando dado, deixa a primeira linha sem nome no idioma corrente antes de renomeá-la.
         /// </summary>
         private static (string token, int empresa, int um, int dois) Ciclo(string controlador, string listagem, string remover,
-            string chaveRemover, string referencia, string mensagemDeValidacao)
+            string chaveRemover, string referencia, string mensagemDeValidacao, string semNomeNoIdioma = null)
         {
             var token = Programa.Token();
             var termo = "Rfz" + controlador;
@@ -44,6 +45,7 @@ namespace Infra.Tests
             Assert.Equal(2, (int)Lista(controlador, listagem, token, "_termo=" + termo)["paginacao"]["total_de_itens"]);
             Assert.Equal(termo + " 1", (string)Programa.Chame(controlador, "Consulta", token, metodo: "GET", id: um.ToString()).Json["nome"]);
 
+            Programa.Execute(semNomeNoIdioma ?? "SELECT 0", new { id = um });
             Programa.Chame(controlador, "Edicao", token, json: $"{{\"Id\":{um},\"nome\":\"{termo} Renomeado\",\"empresa_id\":{empresa}}}");
             Assert.Equal(um, (int)Lista(controlador, listagem, token, $"_termo={termo} Renomeado")["dados"].Single()["Id"]);
 
@@ -62,7 +64,8 @@ namespace Infra.Tests
 
         [Fact]
         public void Cargo() =>
-            Ciclo("Cargo", "Listagem", "Deletar", "idCargo", "INSERT INTO CargoCompetencia (IdCargo) VALUES (@id)", "Registro 0 não encontrado");
+            Ciclo("Cargo", "Listagem", "Deletar", "idCargo", "INSERT INTO CargoCompetencia (IdCargo) VALUES (@id)", "Registro 0 não encontrado",
+                "UPDATE CargoTraducao SET IdIdioma = 2 WHERE IdCargo = @id");
 
         [Fact]
         public void NivelDeCargo() =>
@@ -70,7 +73,8 @@ namespace Infra.Tests
 
         [Fact]
         public void Unidade() =>
-            Ciclo("Unidade", "Listagem", "Deletar", "idUnidade", "INSERT INTO OrcamentoPerfil (IdEmpresaUnidade) VALUES (@id)", "Registro 0 não encontrado");
+            Ciclo("Unidade", "Listagem", "Deletar", "idUnidade", "INSERT INTO OrcamentoPerfil (IdEmpresaUnidade) VALUES (@id)", "Registro 0 não encontrado",
+                "UPDATE EmpresaUnidadeTraducao SET IdIdioma = 2 WHERE IdEmpresaUnidade = @id");
 
         [Fact]
         public void DepartamentoComArvoreAuditoriaECorpoVazio()
