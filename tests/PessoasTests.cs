@@ -5,7 +5,7 @@ using Xunit;
 namespace Infra.Tests
 {
     /// <summary>
-    /// Issue 12: as buscas de pessoas (Usuario, UsuarioPublicoAlvo, Participacao, Aluno) sobre
+    /// As buscas de pessoas (Usuario, UsuarioPublicoAlvo, Participacao, Aluno) sobre
     /// três pessoas em duas empresas, Ana gestora de Bruno e Carla sem posição e inativa.
     /// </summary>
     public class PessoasTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace Infra.Tests
 {
     /// <summary>
-    /// Públicos-alvo (issue 13): gravação, seletor de pessoas, hierarquia, ativação, remoção.
+    /// Públicos-alvo: gravação, seletor de pessoas, hierarquia, ativação, remoção.
     /// Pessoas: empresa A (7101) Ana analista, Bruno gerente, Carla analista demitida; empresa B
     /// (7102) Davi analista, Eva gerente.
     /// </summary>

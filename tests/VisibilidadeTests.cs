@@ -6,7 +6,7 @@ using static Infra.Tests.PublicoAlvoTests;
 namespace Infra.Tests
 {
     /// <summary>
-    /// Quem vê um conteúdo (issue 14): públicos de um curso e de uma trilha, consulta e remoção.
+    /// Quem vê um conteúdo: públicos de um curso e de uma trilha, consulta e remoção.
     /// Pessoas: empresa 8101 Ana e Bruno ativos, Carla demitida; empresa 8102 Davi.
     /// </summary>
     public class VisibilidadeTests

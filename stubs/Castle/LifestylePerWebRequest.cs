@@ -1,6 +1,6 @@
 // Stand-in for Castle.Windsor's `LifestylePerWebRequest()` (Windsor <= 4, later the package
 // Castle.Facilities.AspNet.SystemWeb), which Castle.Windsor 6.0.0 lacks and no served package
-// holds (gaps.md §8). Setup.Inicializar calls it on BasedOnDescriptor only.
+// holds. Setup.Inicializar calls it on BasedOnDescriptor only.
 // A scoped lifestyle whose scope is kept in HttpContext.Current.Items; the start class ends it
 // with `WebRequestScope.Encerrar()` in Application_EndRequest, which releases (disposes) the
 // request's instances. With no HttpContext (tests, background threads) each resolution gets a

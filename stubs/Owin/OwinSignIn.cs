@@ -1,6 +1,6 @@
 // Stand-in for Microsoft.Owin (IOwinContext), Microsoft.Owin.Security (AuthenticationProperties,
 // IAuthenticationManager) and Microsoft.Owin.Host.SystemWeb (the System.Web extension
-// HttpContextBase.GetOwinContext()), none of which is served here (gaps.md §8).
+// HttpContextBase.GetOwinContext()), none of which is served here.
 // Only what UtilitarioDeAutenticacao.Autenticar and JWTAuthorizeAttribute call:
 // GetOwinContext().Authentication.SignIn(AuthenticationProperties, params ClaimsIdentity[]).
 // SignIn makes the identity the signed-in user of the current request (HttpContext.User and

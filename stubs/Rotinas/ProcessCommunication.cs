@@ -1,6 +1,6 @@
 // Stand-in for the client of Fluent.ProcessCommunication, the channel through which the program
-// reaches the "Rotinas" service (a separate program of the system); not served by any registry
-// (gaps.md §8). Only what OperacoesService calls:
+// reaches the "Rotinas" service (a separate program of the system); not served by any registry.
+// Only what OperacoesService calls:
 // new ProcessCommunicationPost(canal).Post<T>(parametros, timeoutMs).
 // Transport: a Unix-domain socket at Path.Combine(Path.GetTempPath(), canal + ".sock"), served by
 // stubs/Rotinas/rotinas.py. One JSON line out (Newtonsoft.Json), one JSON line back.

@@ -1,7 +1,7 @@
 #!/usr/bin/env python3
 # Stand-in for the "Rotinas" service, a separate program of the system that the site reaches
 # through Fluent.ProcessCommunication (stubs/Rotinas/ProcessCommunication.cs) and that calls the
-# site back at POST /INFRA/Operacoes/Execute (gaps.md §8).
+# site back at POST /INFRA/Operacoes/Execute.
 # Usage: python3 stubs/Rotinas/rotinas.py <canal>
 #   canal = lower(appSettings Cliente) + lower(appSettings NomeCliente) + "NG"
 # Listens on $TMPDIR (or /tmp)/<canal>.sock. For each connection: reads one JSON line, answers
