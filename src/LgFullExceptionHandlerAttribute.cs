@@ -39,7 +39,7 @@ public class LgFullExceptionHandlerAttribute : LgExceptionHandlerAttribute
             if (context != null)
                 filterContext.Result = new CustomJsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet, Data = new ValidationExceptionReturn(context) };
             else
-                filterContext.Result = new CustomJsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet, Data = new dg<bool, string>(true, InnerException(filterContext.Exception).Message) };
+                filterContext.Result = new CustomJsonResult { JsonRequestBehavior = JsonRequestBehavior.AllowGet, Data = new Tuple<bool, string>(true, InnerException(filterContext.Exception).Message) };
 
             // Once headers are out, the status can no longer change and the response cannot be
             // cleared, so the exception is not marked handled.

@@ -23,20 +23,4 @@ namespace Selsalio.Arquitetura.Util
                 response.Write(JsonConvert.SerializeObject(Data, Configuracao));
         }
     }
-
-    /// <summary>
-    /// Um par de valores.
-    /// </summary>
-    public class dg<T1, T2>
-    {
-        public dg(T1 item1, T2 item2)
-        {
-            Item1 = item1;
-            Item2 = item2;
-        }
-
-        public T1 Item1 { get; }
-
-        public T2 Item2 { get; }
-    }
 }
