@@ -34,7 +34,7 @@ namespace LgController
         {
             // A null ControllerContext marks a call made outside a web request; such calls skip
             // the company visibility filter below.
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             string idEsperado = string.Empty;
             string ativo = string.Empty;
             string termo = string.Empty;
@@ -66,7 +66,7 @@ namespace LgController
             // For web requests the requested companies are intersected with those the signed-in
             // user may see; an empty request means all visible companies. If none of the requested
             // ones are visible the list ends up empty.
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 if (empresas.Any())
                 {
@@ -105,15 +105,15 @@ namespace LgController
         public JsonResult Edicao(NomeIdNivelEmpresa cargo)
         {
 
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             // User id 2 is recorded as the executor when there is no signed-in user or the call
             // comes from outside a web request.
             int idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
-            var response = Service.Editar(cargo, contextoViaSite, idUsuarioOndeFoiExecutado);
+            var response = Service.Editar(cargo, testeMockado, idUsuarioOndeFoiExecutado);
             return ReturnObject(response);
         }
 
@@ -122,15 +122,15 @@ namespace LgController
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Cadastro(NomeIdNivelEmpresa cargo)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
             // A null body returns an empty Cargo instead of creating anything.
-            return cargo == null ? ReturnObject(new LgModel.Cargo()) : ReturnObject(Service.Cadastro(cargo, contextoViaSite, idUsuarioOndeFoiExecutado));
+            return cargo == null ? ReturnObject(new LgModel.Cargo()) : ReturnObject(Service.Cadastro(cargo, testeMockado, idUsuarioOndeFoiExecutado));
         }
 
         [HttpPost]
@@ -138,14 +138,14 @@ namespace LgController
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Deletar(int idCargo)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
-            var response = Service.Deletar(idCargo, contextoViaSite, idUsuarioOndeFoiExecutado);
+            var response = Service.Deletar(idCargo, testeMockado, idUsuarioOndeFoiExecutado);
 
             return ReturnObject(response);
         }

@@ -27,7 +27,7 @@ namespace LgController
         [NivelDeAcesso(LgEnumeradores.EnumNivelDeAcesso.Administrador)]
         public JsonResult Listagem(string parametros = "")
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             string idEsperado = string.Empty;
             string termo = string.Empty;
             string idEmpresa = string.Empty;
@@ -42,7 +42,7 @@ namespace LgController
 
             IEnumerable<int> idEntidades = idEsperado.ObterIds(",");
 
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 if (empresas.Any())
                 {
@@ -96,7 +96,7 @@ namespace LgController
         [NivelDeAcesso(LgEnumeradores.EnumNivelDeAcesso.Administrador)]
         public JsonResult ListagemPaginada(string parametros = "")
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             string idEsperado = string.Empty;
             string termo = string.Empty;
             string idEmpresa = string.Empty;
@@ -124,7 +124,7 @@ namespace LgController
             bool.TryParse(ativo, out somenteAtivos);
             // The same visibility rule applies: requested companies are intersected with the
             // visible ones, or all visible companies are used when none are given.
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 if (empresas.Any())
                 {
@@ -160,9 +160,9 @@ namespace LgController
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Cadastro(NomeIdEmpresaComPai entidade)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
@@ -170,7 +170,7 @@ namespace LgController
             // A null body returns an empty object without calling the service.
             if (entidade != null)
             {
-                var response = Service.Cadastro(entidade,idUsuarioOndeFoiExecutado,contextoViaSite);
+                var response = Service.Cadastro(entidade,idUsuarioOndeFoiExecutado,testeMockado);
                 return ReturnObject(response);
             }
             else
@@ -185,14 +185,14 @@ namespace LgController
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Remocao(int id)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
-            var resposta = Service.Remocao(id,idUsuarioOndeFoiExecutado,contextoViaSite);
+            var resposta = Service.Remocao(id,idUsuarioOndeFoiExecutado,testeMockado);
 
             return ReturnObject(resposta);
         }
@@ -203,14 +203,14 @@ namespace LgController
         public JsonResult Edicao(NomeIdEmpresaComPai departamento)
         {
 
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int idUsuarioOndeFoiExecutado =  2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
-            var response = Service.Editar(departamento, idUsuarioOndeFoiExecutado, contextoViaSite);
+            var response = Service.Editar(departamento, idUsuarioOndeFoiExecutado, testeMockado);
             return ReturnObject(response);
         }
     }

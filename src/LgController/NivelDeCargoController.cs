@@ -28,7 +28,7 @@ namespace LgController
         [NivelDeAcesso(LgEnumeradores.EnumNivelDeAcesso.Administrador)]
         public JsonResult Listagem(string parametros = "")
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             string idEsperado = string.Empty;
             string termo = string.Empty;
             string idEmpresa = string.Empty;
@@ -53,7 +53,7 @@ namespace LgController
             // Visibility filter: the requested companies are narrowed to the visible ones, or all
             // visible companies are used when the list is empty. The filter is skipped when there
             // is no ControllerContext.
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 if (empresas.Any())
                 {
@@ -86,31 +86,31 @@ namespace LgController
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Cadastro(PrioridadeNomeIdEmpresa entidade)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             // Nullable only in its declaration; it is always assigned, so .Value below cannot
             // throw. It falls back to 2 with no user.
             int? idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
             // A null body returns an empty NivelDeCargo.
-            return entidade == null ? ReturnObject(new LgModel.NivelDeCargo()) : ReturnObject(Service.Cadastro(entidade, idUsuarioOndeFoiExecutado.Value, contextoViaSite));
+            return entidade == null ? ReturnObject(new LgModel.NivelDeCargo()) : ReturnObject(Service.Cadastro(entidade, idUsuarioOndeFoiExecutado.Value, testeMockado));
         }
         [HttpPost]
         [NivelDeAcesso(LgEnumeradores.EnumNivelDeAcesso.Administrador)]
         [LgAtributos.NewtonsoftDeserialization]
         public JsonResult Remocao(int id)
         {
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int? idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
-            var resposta = Service.Remocao(id, idUsuarioOndeFoiExecutado.Value, contextoViaSite);
+            var resposta = Service.Remocao(id, idUsuarioOndeFoiExecutado.Value, testeMockado);
 
             return ReturnObject(resposta);
         }
@@ -120,14 +120,14 @@ namespace LgController
         public JsonResult Edicao(PrioridadeNomeIdEmpresa nivelDeCargo)
         {
 
-            bool contextoViaSite = ControllerContext == null;
+            bool testeMockado = ControllerContext == null;
             int? idUsuarioOndeFoiExecutado = 2;
-            if (!contextoViaSite)
+            if (!testeMockado)
             {
                 idUsuarioOndeFoiExecutado = UsuarioLogado?.Id ?? 2;
             }
 
-            var response = Service.Editar(nivelDeCargo, idUsuarioOndeFoiExecutado.Value, contextoViaSite);
+            var response = Service.Editar(nivelDeCargo, idUsuarioOndeFoiExecutado.Value, testeMockado);
             return ReturnObject(response);
         }
     }
