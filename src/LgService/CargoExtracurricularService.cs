@@ -196,8 +196,7 @@ namespace LgService
 				specCargoTrad.DefineParameters(idCargo);
 				CargoTraducaoService.RemoveRange(specCargoTrad);
 				SaveChanges();
-				// Remove is not followed by a SaveChanges here, so the position itself is only
-				// deleted when a later save runs.
+				// Remove saves the deletion of the position itself.
 				Cargo Retorno = Remove(cargo);
 
 				if(!testeMockado) LgStatic.Auditoria.RegistrarAuditoria(br.ixvanor.produto.core.dominio.Core.ObjetosValor.ModuloSistema.CargoExtracurricular, br.ixvanor.produto.core.dominio.Core.ObjetosValor.TipoConteudoAuditado.Cargo, cargo.Id, br.ixvanor.produto.core.dominio.Core.ObjetosValor.AcoesAuditoria.Deletar, idUsuarioLogado);
