@@ -1640,7 +1640,7 @@ namespace LgService
         public void ExecutaAposProcessamentoPublicoAlvo(string procParaExecutar)
         {
             if (!String.IsNullOrEmpty(procParaExecutar))
-                ExecuteProcedure(string.Format(procParaExecutar));
+                ExecuteProcedure(procParaExecutar);
         }
 
         public void AtualizarVisibilidadeDoConteudo(
