@@ -324,9 +324,7 @@ namespace LgService
 )  
                                                           ";
                     string boundedSqlStatement = string.Format(updateSql, guid.ToString(), idPublicoAlvo);
-                    var sql = boundedSqlStatement;
-
-                    sqlConnection.Execute(sql);
+                    sqlConnection.Execute(boundedSqlStatement);
 
                 }
                 finally
