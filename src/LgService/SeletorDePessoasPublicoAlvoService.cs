@@ -200,14 +200,12 @@ namespace LgService
                     if (!testeMockado &&
                         usuariosAtualmenteNoPublico.Any())
                     {
-                        IEnumerable<long> idsParaFinalizar = usuariosAtualmenteNoPublico.Where(upa => !(upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())).Select(registro => registro.Id);
-
-
                         // Memberships with SeguirVisibilidade and a grace period go to the
                         // visibility-aware finalizer instead of the plain one, which would clear
                         // SeguirVisibilidade.
                         IEnumerable<long> idsRegistrosParaFinalizarComVisibilidade = usuariosAtualmenteNoPublico.Where(upa => upa.SeguirVisibilidade && !upa.PrazoVisibilidadeEmDias.IsLgNull())
                                                                                                                  .Select(upa => upa.Id);
+                        IEnumerable<long> idsParaFinalizar = usuariosAtualmenteNoPublico.Select(registro => registro.Id).Except(idsRegistrosParaFinalizarComVisibilidade);
                         this.UsuarioPublicoAlvoService.AdicionarUsuariosTemporarioBulkDapper(idsParaFinalizar, idPublicoAlvo, "Finalizar", idFila);
                         this.UsuarioPublicoAlvoService.FinalizarUsuariosComTabelaTemporarioDapper(idFila, idPublicoAlvo);
 
