@@ -45,7 +45,8 @@ namespace Infra.Tests
             Assert.Equal(2, (int)Lista(controlador, listagem, token, "_termo=" + termo)["paginacao"]["total_de_itens"]);
             Assert.Equal(termo + " 1", (string)Programa.Chame(controlador, "Consulta", token, metodo: "GET", id: um.ToString()).Json["nome"]);
 
-            Programa.Execute(semNomeNoIdioma ?? "SELECT 0", new { id = um });
+            if (semNomeNoIdioma != null)
+                Programa.Execute(semNomeNoIdioma, new { id = um });
             Programa.Chame(controlador, "Edicao", token, json: $"{{\"Id\":{um},\"nome\":\"{termo} Renomeado\",\"empresa_id\":{empresa}}}");
             Assert.Equal(um, (int)Lista(controlador, listagem, token, $"_termo={termo} Renomeado")["dados"].Single()["Id"]);
 
