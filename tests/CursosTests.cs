@@ -92,9 +92,14 @@ namespace Infra.Tests
         public void LinhaDePortfolioEditadaAtualizadaERemovida()
         {
             var token = Programa.Token();
-            var oferta = Oferta(token, "Portfolio Curso", "Fornecedor Portfolio", $"\"aluno\":[{{\"Id\":{Pessoa("Ugo Portfolio", "54233344405")}}}]");
-            var linha = (int)Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, "idCursoExtracurricularEspecifico", oferta.ToString())["dados"].Single()["IdPortifolio"];
+            var ugo = Pessoa("Ugo Portfolio", "54233344405");
+            var oferta = Oferta(token, "Portfolio Curso", "Fornecedor Portfolio", $"\"aluno\":[{{\"Id\":{ugo}}}]");
+            JToken Participantes() => Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, "idCursoExtracurricularEspecifico", oferta.ToString())["dados"];
+            var linha = (int)Participantes().Single()["IdPortifolio"];
             var portfolio = (JObject)Chame("PortifolioCursoExtracurricular", "Consulta", token, "id", linha.ToString());
+            // Uma segunda oferta do mesmo curso também ganha a sua linha modelo, que a listagem parcial mostra.
+            var segunda = Oferta(token, "Portfolio Curso", "Fornecedor Portfolio", $"\"aluno\":[{{\"Id\":{ugo},\"status\":\"EmAndamento\"}}]");
+            Assert.Contains(segunda, Chame("CursoExtracurricularEspecifico", "ListagemParcial", token, "parametros", "fornecedor=" + portfolio["instituicao_extracurricular_id"])["dados"].Select(o => (int)o["Id"]));
             portfolio["status"] = "Reprovado";
             Json("PortifolioCursoExtracurricular", "Atualizacao", token, portfolio.ToString());
             Assert.Equal("Reprovado", (string)Chame("PortifolioCursoExtracurricular", "Consulta", token, "id", linha.ToString())["status"]);
@@ -106,6 +111,10 @@ namespace Infra.Tests
             Assert.Empty(Listagem("Reprovado"));
             Chame("PortifolioCursoExtracurricular", "Remocao", token, "id", linha.ToString());
             Assert.Empty(Listagem("Aprovado"));
+            // A linha removida não volta na lista de participantes nem numa edição sem a lista de alunos.
+            Assert.Empty(Participantes());
+            Json("CursoExtracurricularEspecifico", "Atualizacao", token, $"{{\"Id\":{oferta},\"nome\":\"Portfolio Curso\",\"fornecedor\":[{{\"nome\":\"Fornecedor Portfolio\"}}],\"carga_horaria\":\"04:00\",\"status\":\"Aprovado\"}}");
+            Assert.Empty(Participantes());
         }
 
         [Fact]

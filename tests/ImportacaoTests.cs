@@ -59,6 +59,8 @@ namespace Infra.Tests
             RotinasDeTeste.Inicie();
             var token = Programa.Token();
             var publico = PublicoAlvo("PA importado");
+            // A regra já gravada guarda as suas quatro marcas; só as linhas da planilha entram.
+            Programa.Execute("INSERT INTO Departamento (Id, Hierarquia) VALUES (7801, '/7801/'); INSERT INTO RegraDePublicoAlvo (PublicoAlvoId, Linha, Tipo, TipoDeValor, Valor, Mandatorio, InscricaoAutomatica, ConsiderarHierarquia, SeguirVisibilidade) VALUES (@publico, 1, 4, 4, '7801', 1, 1, 1, 1)", new { publico });
             var ana = Pessoa("Ana Planilha", "41144477735");
             var bruno = Pessoa("Bruno Planilha", "42233344405");
 
@@ -67,7 +69,7 @@ namespace Infra.Tests
                 new object[] { null, null, "Acme", null, null, null, null, null, null, null, null, null, null, null, "Vendas" }), "Success", "FileGuid", "IdPublicoAlvo", publico.ToString());
             Assert.True(regras.sucesso, regras.log);
             Assert.Equal("Regras importadas com sucesso.", regras.log.Trim());
-            Assert.Equal("Analista,Acme,Vendas", Valor<string>("SELECT group_concat(Valor) FROM (SELECT Valor FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico ORDER BY Linha, Tipo)", new { publico }));
+            Assert.Equal("7801,Analista,Acme,Vendas", Valor<string>("SELECT group_concat(Valor) FROM (SELECT Valor FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico ORDER BY Linha, Tipo)", new { publico }));
 
             // A terceira pessoa não tem documento: o log nomeia a sua linha; as outras entram.
             var pessoas = Importe("PublicoAlvo", "ImportarUsuarios", token, "SpreadsheetExcecoes", Planilha("pessoas.xlsx",
@@ -76,7 +78,8 @@ namespace Infra.Tests
             Assert.False(pessoas.sucesso);
             Assert.StartsWith("Linha: 4 Conceito: Usuario Mensagem: Usuário não encontrado", pessoas.log);
             Assert.Equal(2, Valor<int>("SELECT COUNT(*) FROM UsuarioPublicoAlvo WHERE IdPublicoAlvo = @publico AND DataFinal IS NULL AND IdUsuario IN (@ana, @bruno)", new { publico, ana, bruno }));
-            Assert.Equal(5, Valor<int>("SELECT COUNT(*) FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico", new { publico }));
+            Assert.Equal(6, Valor<int>("SELECT COUNT(*) FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico", new { publico }));
+            Assert.Equal("1111", Valor<string>("SELECT Mandatorio || InscricaoAutomatica || ConsiderarHierarquia || SeguirVisibilidade FROM RegraDePublicoAlvo WHERE PublicoAlvoId = @publico AND Valor = '7801'", new { publico }));
         }
 
         [Fact]
@@ -129,7 +132,8 @@ namespace Infra.Tests
                     var participantes = Programa.Chame("CursoExtracurricularEspecifico", "ListagemParticipantes", token, Programa.Formulario("idCursoExtracurricularEspecifico", oferta.ToString())).Json["dados"];
                     Assert.Equal(pessoa, (string)participantes.Single()["nome"]);
                     Assert.Equal(("10:30", new System.DateTime(2026, 3, 1)), ((string)participantes.Single()["carga_horaria"], (System.DateTime)participantes.Single()["data_inicio"]));
-                    Assert.True((bool)Programa.Chame("CursoExtracurricularEspecifico", "Consulta", token, Programa.Formulario("id", oferta.ToString())).Json["nao_permitir_usuario_alterar"]);
+                    var consulta = Programa.Chame("CursoExtracurricularEspecifico", "Consulta", token, Programa.Formulario("id", oferta.ToString())).Json;
+                    Assert.Equal((true, "Online"), ((bool)consulta["nao_permitir_usuario_alterar"], (string)consulta["tipo"]));
                 }
             }
         }

@@ -58,6 +58,9 @@ namespace Infra.Tests
             Assert.Equal(new[] { 7002 }, Membros(Cadastre("PA termo conjunto", Item("Empresa", "7101") + "," + Item("UsuarioIncluir", "[B-C]", "IniciaCom"))));
             Assert.Equal(new[] { 7005 }, Membros(Cadastre("PA termo maiusculas", Item("Empresa", "7102") + "," + Item("Cargo", "ERE", "Contem"))));
             Assert.Equal(new[] { 7004 }, Membros(Cadastre("PA termo sublinhado", Item("Empresa", "7102") + "," + Item("Cargo", "n_l", "Contem"))));
+            // O nível de cargo da empresa A é o do cargo Analista: casa pelo cargo da posição de cada um.
+            Programa.Execute("INSERT OR IGNORE INTO EmpresaCargoNivel (Id, IdEmpresa) VALUES (7501, 7101); INSERT OR IGNORE INTO T_EmpresaCargoNivelTraducao VALUES (7501, 1, 'Pleno PA'); UPDATE Cargo SET IdEmpresaCargoNivel = 7501 WHERE Id = 7201");
+            Assert.Equal(new[] { 7001, 7004 }, Membros(Cadastre("PA termo nivel", Item("NivelDeCargo", "Pleno", "Contem"))));
         }
 
         [Fact]

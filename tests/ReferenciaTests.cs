@@ -90,6 +90,7 @@ namespace Infra.Tests
             Assert.Equal(2, Sql("SELECT count(*) FROM AuditoriaSistema WHERE TipoConteudo = @tipo AND ((IdConteudo = @um AND Acao = @edicao) OR (IdConteudo = @dois AND Acao = @exclusao))",
                 new { tipo = (int)TipoConteudoAuditado.Departamento, um, dois, edicao = (int)AcoesAuditoria.Edicao, exclusao = (int)AcoesAuditoria.Exclusao }));
             Assert.NotNull(Programa.Chame("Departamento", "Cadastro", token, json: "null").Json["hierarquia"]);
+            Assert.Contains("Este departamento já está sendo usado", Programa.Chame("Departamento", "Remocao", token, json: $"{{\"id\":{um}}}").Texto);
         }
     }
 }

@@ -123,11 +123,14 @@ INSERT INTO UsuariosTrilha (IdUsuario, IdTrilha, Ativo) VALUES (17002, 17004, 1)
             Programa.Execute(@"INSERT INTO RotinasParametrosDeExecucaoOperacao (Id, TipoDeOperacao, TipoDeConteudo, IdDoConteudo, Estado) VALUES
     (17001, 0, 14, 17901, 'Aguardando'), (17002, 2, 0, 17902, 'Falha');
 INSERT INTO RegistroExecucaoRotinas (NomeRotina, ExecutouSemErros) VALUES ('RotinaW17Alfa', 1), ('RotinaW17Beta', 0)");
+            // O retorno da sonda de RotinasEstaExecutando não toca tarefa alguma.
+            Execute("TipoDeOperacao", "0", "IdDoConteudo", int.MinValue.ToString(), "LimiteDeTentativas", "1");
 
             int[] Tarefas(params string[] filtro) => Programa.Chame("Operacoes", "ListagemTarefas", form: Programa.Formulario(filtro.Concat(new[] { "itemsPerPage", "1000" }).ToArray()))
                 .Json["dados"].Select(t => (int)t["Id"]).Where(id => id >= 17001 && id <= 17002).ToArray();
             Assert.Equal(new[] { 17001 }, Tarefas("tipoOperacao", "0", "tipoConteudo", "14"));
             Assert.Equal(new[] { 17002 }, Tarefas("estadoOperacao", "3"));
+            Assert.Equal(new[] { 17001 }, Tarefas("estadoOperacao", "1"));
 
             var rotinas = Programa.Chame("RotinaNoturna", "Listagem", form: Programa.Formulario("_termo", "w17alfa")).Json["dados"];
             Assert.Equal("RotinaW17Alfa", (string)rotinas.Single()["NomeRotina"]);

@@ -38,7 +38,7 @@ namespace LgConversor
                 novoCurso.CargaHoraria = cursoExtracurricular.First().CargaHoraria;
                 novoCurso.Segmentacao = cursoExtracurricular.First().Segmentacao;
                 novoCurso.Nivel = cursoExtracurricular.First().Nivel;
-                novoCurso.Tipo = cursoExtracurricular.First().Tipo;
+                novoCurso.Tipo = cursoExtracurricular.First().TipoDoCurso;
                 // Dates are parsed with the current culture; an empty or unparseable date is
                 // reported through listaErros.
                 DateTime dataConclusao, dataInicio;

@@ -121,7 +121,11 @@ namespace LgConversor
                     PublicoAlvoId = regraDaTela.PublicoAlvoId,
                     Tipo = regraDaTela.Tipo,
                     TipoDeValor = regraDaTela.TipoDeValor,
-                    Valor = regraDaTela.Valor
+                    Valor = regraDaTela.Valor,
+                    Mandatorio = regraDaTela.Mandatorio,
+                    InscricaoAutomatica = regraDaTela.InscricaoAutomatica,
+                    ConsiderarHierarquia = regraDaTela.ConsiderarHierarquia,
+                    SeguirVisibilidade = regraDaTela.SeguirVisibilidade
                 };
                 // This tracks the highest existing line so that new rows never reuse a number. For
                 // example, if existing lines go up to 4, the first imported row becomes line 5.
@@ -193,7 +197,11 @@ namespace LgConversor
                     PublicoAlvoId = regraDaTela.PublicoAlvoId,
                     Tipo = regraDaTela.Tipo,
                     TipoDeValor = regraDaTela.TipoDeValor,
-                    Valor = regraDaTela.Valor
+                    Valor = regraDaTela.Valor,
+                    Mandatorio = regraDaTela.Mandatorio,
+                    InscricaoAutomatica = regraDaTela.InscricaoAutomatica,
+                    ConsiderarHierarquia = regraDaTela.ConsiderarHierarquia,
+                    SeguirVisibilidade = regraDaTela.SeguirVisibilidade
                 };
                 regras.Add(regra);
                 linhaAtual = regraDaTela.Linha > linhaAtual ? regraDaTela.Linha : linhaAtual;

@@ -7,7 +7,7 @@ namespace LgEspecificacoes
 {
     /// <summary>
     /// Filters scheduled operation records by content type and content id, each filter applied only
-    /// when its value is set.
+    /// when its value is set; a content id of zero adds no filter.
     /// </summary>
     public class ParametrosExecucaoOperacaoPorConteudoSpec : LgSpecification<ParametrosDeExecucaoOperacao>
     {
@@ -31,7 +31,7 @@ namespace LgEspecificacoes
             {
                 query = query.Where(parametros => parametros.TipoDeConteudo == TipoDeConteudo);
             }
-            if (IdConteudo > 0)
+            if (IdConteudo != 0)
             {
                 query = query.Where(parametros => parametros.IdDoConteudo == IdConteudo);
             }

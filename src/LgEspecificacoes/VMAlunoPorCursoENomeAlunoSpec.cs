@@ -30,9 +30,9 @@ namespace LgEspecificacoes
 
         public override IQueryable<VMAluno> Where(IQueryable<PortifolioCursoExtracurricular> query)
         {
-            // Only students of this course are included; the other filters run after the joins to
-            // curriculum and user.
-            query = query.Where(aluno => aluno.IdCursoExtracurricularEspecifico == IdCursoExtracurricularEspecifico);
+            // Only students of this course not flagged Removido are included; the other filters run
+            // after the joins to curriculum and user.
+            query = query.Where(aluno => aluno.IdCursoExtracurricularEspecifico == IdCursoExtracurricularEspecifico && !aluno.Removido);
 
             var usuarios = Get<Usuario>();
             var curriculos = Get<Curriculo>();

@@ -32,8 +32,8 @@ namespace LgEspecificacoes
         public override IQueryable<VMAlunoPortifolio> Where(IQueryable<PortifolioCursoExtracurricular> query)
         {
             // The course filter is applied first, so every later join works only on this course's
-            // records.
-            query = query.Where(aluno => aluno.IdCursoExtracurricularEspecifico == IdCursoExtracurricularEspecifico);
+            // records not flagged Removido.
+            query = query.Where(aluno => aluno.IdCursoExtracurricularEspecifico == IdCursoExtracurricularEspecifico && !aluno.Removido);
 
             var usuarios = Get<Usuario>();
             var curriculos = Get<Curriculo>();

@@ -2,20 +2,13 @@ using Selsalio.Arquitetura.Exceptions.ValidationException;
 
 namespace LgException
 {
-    /// <summary>
-    /// The GlobalizationKey is the job-level key, so the translated message can differ from this
-    /// default text.
-    /// </summary>
     public class DepartamentoEmOutraTabelaException : LgValidationException
     {
         public DepartamentoEmOutraTabelaException(params string[] values) : base("Este departamento já está sendo usado e não pode ser excluído", true, values)
         {
         }
 
-        /// <summary>
-        /// Shares its key with NivelDeCargoEmOutraTabelaException.
-        /// </summary>
-        public override string GlobalizationKey => "erroExcluirNivelDeCargoEmUso";
+        public override string GlobalizationKey => "erroExcluirDepartamentoEmUso";
 
     }
     public class NivelDeCargoEmOutraTabelaException : LgValidationException

@@ -158,8 +158,7 @@ namespace LgService
 
         /// <summary>
         /// Creates an offering. It reuses the course with the same name when one exists and creates
-        /// it otherwise. Only a newly created course gets its template portfolio rows added
-        /// regardless of students.
+        /// it otherwise. The new offering always gets its template portfolio rows.
         /// </summary>
         public object Cadastro(VMCursoExtracurricularCompleto entidade, IUsuario usuarioLogado, bool testeMockado = false)
         {
@@ -168,7 +167,6 @@ namespace LgService
             spec.DefineParameters(entidade.Nome);
 
             var cursoExtracurricular = spec.FirstOrDefault() as CursoExtracurricular;
-            var ehCadastroDeCurso = false;
 
             if (cursoExtracurricular == null)
             {
@@ -179,10 +177,9 @@ namespace LgService
                 };
 
                 cursoExtracurricular = CursoExtracurricularService.Add(cursoExtracurricular);
-                ehCadastroDeCurso = true;
             }
 
-            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular, ehCadastroDeCurso);
+            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular, true);
         }
 
         /// <summary>

@@ -379,9 +379,8 @@ namespace LgSpecification
         }
 
         /// <summary>
-        /// The id branch reads the job level from the position itself. The term branch joins all
-        /// job levels of the employee's company and keeps the employee if any of them has a
-        /// matching translated name.
+        /// Both branches read the job level from the position itself; the term branch keeps the
+        /// employee if that level has a matching translated name.
         /// </summary>
         private IQueryable<VModelUsuario> EmpresaCargoNivel(IQueryable<VModelUsuario> query)
         {
@@ -401,7 +400,8 @@ namespace LgSpecification
                 var queryCargo = Get<NivelDeCargo>();
                 var queryCargoTraducao = Get<T_NivelDeCargoTraducao>();
                 var queryNivelDeCargo = from model in query
-                                        join empresaCargoNivel in queryCargo on model.IdEmpresa equals empresaCargoNivel.IdEmpresa
+                                        join dadosPosicao in Get<VPosicao>() on model.IdPosicao equals dadosPosicao.IdPosicao
+                                        join empresaCargoNivel in queryCargo on dadosPosicao.IdNivelDeCargo equals empresaCargoNivel.Id
                                         join traducao in queryCargoTraducao on empresaCargoNivel.Id equals traducao.IdEmpresaCargoNivel
                                         where model.IdPosicao != null && traducao.IdIdioma == IdIdioma
                                         select new { usuario = model, traducao = traducao };
