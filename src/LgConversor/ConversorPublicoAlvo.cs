@@ -115,18 +115,7 @@ namespace LgConversor
 
             foreach (var regraDaTela in publicoAlvo.Regras)
             {
-                var regra = new RegraDePublicoAlvo()
-                {
-                    Linha = regraDaTela.Linha,
-                    PublicoAlvoId = regraDaTela.PublicoAlvoId,
-                    Tipo = regraDaTela.Tipo,
-                    TipoDeValor = regraDaTela.TipoDeValor,
-                    Valor = regraDaTela.Valor,
-                    Mandatorio = regraDaTela.Mandatorio,
-                    InscricaoAutomatica = regraDaTela.InscricaoAutomatica,
-                    ConsiderarHierarquia = regraDaTela.ConsiderarHierarquia,
-                    SeguirVisibilidade = regraDaTela.SeguirVisibilidade
-                };
+                var regra = new RegraDePublicoAlvo(regraDaTela) { PublicoAlvoId = regraDaTela.PublicoAlvoId };
                 // This tracks the highest existing line so that new rows never reuse a number. For
                 // example, if existing lines go up to 4, the first imported row becomes line 5.
                 linhaAtual = regraDaTela.Linha > linhaAtual ? regraDaTela.Linha : linhaAtual;
@@ -191,18 +180,7 @@ namespace LgConversor
 
             foreach (var regraDaTela in publicoAlvo.Regras)
             {
-                var regra = new RegraDePublicoAlvo()
-                {
-                    Linha = regraDaTela.Linha,
-                    PublicoAlvoId = regraDaTela.PublicoAlvoId,
-                    Tipo = regraDaTela.Tipo,
-                    TipoDeValor = regraDaTela.TipoDeValor,
-                    Valor = regraDaTela.Valor,
-                    Mandatorio = regraDaTela.Mandatorio,
-                    InscricaoAutomatica = regraDaTela.InscricaoAutomatica,
-                    ConsiderarHierarquia = regraDaTela.ConsiderarHierarquia,
-                    SeguirVisibilidade = regraDaTela.SeguirVisibilidade
-                };
+                var regra = new RegraDePublicoAlvo(regraDaTela) { PublicoAlvoId = regraDaTela.PublicoAlvoId };
                 regras.Add(regra);
                 linhaAtual = regraDaTela.Linha > linhaAtual ? regraDaTela.Linha : linhaAtual;
             }
