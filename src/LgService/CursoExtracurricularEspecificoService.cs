@@ -179,7 +179,7 @@ namespace LgService
                 cursoExtracurricular = CursoExtracurricularService.Add(cursoExtracurricular);
             }
 
-            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular, true);
+            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular);
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace LgService
 
             cursoExtracurricular = CursoExtracurricularService.Add(cursoExtracurricular);
 
-            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular, true);
+            return ExecuteCadastro(entidade, usuarioLogado, cursoExtracurricular);
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace LgService
         /// saves everything once at the end. A failure before SaveChanges leaves nothing saved by
         /// this method.
         /// </summary>
-        private object ExecuteCadastro(VMCursoExtracurricularCompleto entidade, IUsuario usuarioLogado, CursoExtracurricular cursoExtracurricular, bool ehCadastroDeCurso)
+        private object ExecuteCadastro(VMCursoExtracurricularCompleto entidade, IUsuario usuarioLogado, CursoExtracurricular cursoExtracurricular)
         {
             var cursoExtracurricularEspecifico = new CursoExtracurricularEspecifico
             {
@@ -216,7 +216,7 @@ namespace LgService
 
             var fornecedores = TratarFornecedor(entidade.Fornecedores);
 
-            TratarPortifolio(entidade, usuarioLogado, cursoExtracurricular, cursoExtracurricularEspecifico, fornecedores, ehCadastroDeCurso);
+            TratarPortifolio(entidade, usuarioLogado, cursoExtracurricular, cursoExtracurricularEspecifico, fornecedores, true);
             TratarInstrutores(entidade.Instrutores, cursoExtracurricular, cursoExtracurricularEspecifico);
             TratarCategorias(entidade.Categorias, cursoExtracurricular, cursoExtracurricularEspecifico);
 
