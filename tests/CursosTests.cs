@@ -68,6 +68,19 @@ namespace Infra.Tests
             Assert.Equal($"Registro {java} não encontrado", (string)Chame("CursoExtracurricularEspecifico", "Consulta", token, "id", java.ToString())["Mensagens"].Single());
             Assert.Equal(0, Valor<int>("SELECT (SELECT COUNT(*) FROM CursoExtracurricular WHERE Nome = 'Java Oferta') + (SELECT COUNT(*) FROM PortifolioCursoExtracurricular WHERE IdCursoExtracurricularEspecifico = @java)", new { java }));
             Assert.True((bool)Json("CursoExtracurricularEspecifico", "Cadastro", token, "{\"nome\":\"Erro Oferta\",\"segmentacao\":\"xyz\",\"fornecedor\":[{\"nome\":\"Fornecedor Oferta A\"}]}")["erro"]);
+            Assert.True(Oferta(token, "Nenhum Oferta", "Fornecedor Oferta A", "\"segmentacao\":\"Nenhum\"") > 0);
+
+            // Uma oferta sem fornecedor aceita edição, e o participante entra com o fornecedor do pedido.
+            var semFornecedor = (int)Json("CursoExtracurricularEspecifico", "Cadastro", token, "{\"nome\":\"Sem Fornecedor Oferta\",\"carga_horaria\":\"04:00\",\"status\":\"Aprovado\"}")["id"];
+            Assert.True((bool)Json("CursoExtracurricularEspecifico", "Atualizacao", token, $"{{\"Id\":{semFornecedor},\"nome\":\"Sem Fornecedor Oferta\",\"carga_horaria\":\"05:00\",\"status\":\"Aprovado\"}}"));
+            Json("CursoExtracurricularEspecifico", "CadastrarParticipantes", token, $"{{\"Id\":{semFornecedor},\"fornecedor\":[{{\"nome\":\"Fornecedor Oferta A\"}}],\"aluno\":[{{\"Id\":{lia}}}]}}");
+            Assert.Equal(new[] { "Lia Oferta" }, Nomes(Participantes(semFornecedor)));
+
+            // Com dois fornecedores, a edição grava cada linha do participante com o seu fornecedor.
+            var fornecedores = "\"fornecedor\":[{\"nome\":\"Fornecedor Oferta A\"},{\"nome\":\"Fornecedor Oferta B\"}]";
+            var dupla = (int)Json("CursoExtracurricularEspecifico", "Cadastro", token, $"{{\"nome\":\"Dupla Oferta\",{fornecedores},\"carga_horaria\":\"04:00\",\"aluno\":[{{\"Id\":{lia}}}]}}")["id"];
+            Json("CursoExtracurricularEspecifico", "Atualizacao", token, $"{{\"Id\":{dupla},\"nome\":\"Dupla Oferta\",{fornecedores},\"carga_horaria\":\"06:00\",\"status\":\"Aprovado\",\"aluno\":[{{\"Id\":{lia}}}]}}");
+            Assert.Equal("Fornecedor Oferta A:6.0,Fornecedor Oferta B:6.0", Valor<string>("SELECT group_concat(i.Nome || ':' || p.CargaHoraria) FROM (SELECT * FROM PortifolioCursoExtracurricular WHERE IdCursoExtracurricularEspecifico = @dupla AND IdCurriculo IS NOT NULL ORDER BY Id) p JOIN InstituicaoExtracurricular i ON i.Id = p.IdInstituicaoExtracurricular", new { dupla }));
         }
 
         [Fact]
@@ -115,6 +128,9 @@ namespace Infra.Tests
             Assert.Empty(Participantes());
             Json("CursoExtracurricularEspecifico", "Atualizacao", token, $"{{\"Id\":{oferta},\"nome\":\"Portfolio Curso\",\"fornecedor\":[{{\"nome\":\"Fornecedor Portfolio\"}}],\"carga_horaria\":\"04:00\",\"status\":\"Aprovado\"}}");
             Assert.Empty(Participantes());
+            // Remover a segunda oferta deixa o curso da primeira.
+            Chame("CursoExtracurricularEspecifico", "Remocao", token, "id", segunda.ToString());
+            Assert.Equal("Portfolio Curso", (string)Chame("CursoExtracurricularEspecifico", "Consulta", token, "id", oferta.ToString())["nome"]);
         }
 
         [Fact]

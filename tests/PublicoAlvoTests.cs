@@ -51,6 +51,16 @@ namespace Infra.Tests
         }
 
         [Fact]
+        public void PublicosQueUsamUmAoOutroNasRegrasSeAtualizam()
+        {
+            var a = Cadastre("PA ciclo A", Item("Empresa", "7101"));
+            var b = Cadastre("PA ciclo B", Item("PublicoAlvo", a.ToString()));
+
+            var atualizacao = Programa.Chame("PublicoAlvo", "Atualizacao", token, json: $"{{\"Id\":{a},\"titulo\":\"PA ciclo A\",\"ativo\":true,\"atualizar_regras\":true,\"regras\":{{\"principais\":{{\"itens\":[{Item("PublicoAlvo", b.ToString())}]}},\"secundarias\":[{{\"itens\":[{Item("Empresa", "7102")}]}}]}}}}");
+            Assert.True((bool)atualizacao.Json);
+        }
+
+        [Fact]
         public void RegraPorTermoCasaComoOPatindexDoSqlServer()
         {
             // IniciaCom "[B-C]" vira o padrão "[B-C]%" (Carla está demitida); Contem "ERE" casa

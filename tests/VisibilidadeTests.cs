@@ -40,6 +40,8 @@ namespace Infra.Tests
             Assert.Equal(trilha, Valor<int>("SELECT IdPublicoAlvo FROM TrilhaRestritaPara WHERE IdTrilha = 8601"));
             Assert.Equal("8001,8002", Valor<string>("SELECT group_concat(IdUsuario) FROM (SELECT IdUsuario FROM UsuariosTrilha WHERE IdTrilha = 8601 ORDER BY IdUsuario)"));
             Assert.Equal(1, Valor<int>("SELECT COUNT(*) FROM InscricaoAutomaticaConteudo WHERE IdConteudo = 8601"));
+            // Uma trilha sem os dados de comunicado não envia comunicado, e o público é gravado.
+            Assert.True(Restrinja(8602, "Trilhas") > 0);
         }
 
         [Fact]

@@ -109,7 +109,7 @@ namespace LgController
                 IServicoUsuario servicoUsuario = FabricaDeServicosPorInterface.Crie<IServicoUsuario>();
 
                 //Recupera todos os subordinados do usuario logado
-                var usuariosSubordinados = servicoUsuario.ObterSubordinados(User.Id);
+                var usuariosSubordinados = servicoUsuario.ObterSubordinados(UsuarioLogado.Id);
 
                 return usuariosSubordinados;
             }

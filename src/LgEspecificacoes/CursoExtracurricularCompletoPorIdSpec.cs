@@ -55,11 +55,10 @@ namespace LgEspecificacoes
             var queryCategoria = Get<CursoExtracurricularCursoCategoria>();
             var queryCategoriaTraduzida = Get<CursoCategoriaTraducao>();
 
-            // Categories are not filtered by Idioma, so a category with several translations
-            // appears once per translation.
+            // Each category comes once, with its name in Idioma.
             var CategoriaSimplificada = queryCategoria.Join(queryCategoriaTraduzida, categoria => categoria.IdCursoCategoria, traducao => traducao.IdCursoCategoria,
                 (categoria, traducao) => new { categoria, traducao })
-                .Where(resultado => resultado.categoria.IdCursoExtracurricular == Id).Select(resultado => new NomeId
+                .Where(resultado => resultado.categoria.IdCursoExtracurricular == Id && resultado.traducao.IdIdioma == Idioma.Id).Select(resultado => new NomeId
                     {
                         Id = resultado.traducao.IdCursoCategoria,
                         Nome = resultado.traducao.Nome

@@ -27,7 +27,7 @@ namespace LgEspecificacoes
 		{
 			// The type is compared by enum name on both sides, so both must map to the same name
 			// to match.
-			return query.Where(x => x.IdForumSubtema == IdPublicoAlvo && x.Tipo.ToString() == TipoRestricao.ToString());
+			return query.Where(x => x.IdRestricao == IdPublicoAlvo && x.Tipo.ToString() == TipoRestricao.ToString());
 		}
 		
 		public override IOrderedQueryable<ForumSubtemaRestritoPara> Order(IQueryable<ForumSubtemaRestritoPara> query)

@@ -117,6 +117,7 @@ namespace LgEspecificacoes
                     Pais = resultado.pais.Nome,
                     IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
+                    IdCentroCusto = resultado.posicao.IdCentroCusto,
                 });
 
             // Branch with no country but with position and unit. The GroupJoin on a null IdPais
@@ -144,6 +145,7 @@ namespace LgEspecificacoes
                     Pais = "",
                     IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
+                    IdCentroCusto = resultado.posicao.IdCentroCusto,
                 });
 
             // Branch with no unit but with position and country; the unit is shown as 0 and an
@@ -171,6 +173,7 @@ namespace LgEspecificacoes
                     Pais = resultado.pais.Nome,
                     IdUnidade = 0,
                     Unidade = "",
+                    IdCentroCusto = resultado.posicao.IdCentroCusto,
                 });
 
             // Branch with only a position; country and unit are shown as 0 and empty strings.
@@ -195,6 +198,7 @@ namespace LgEspecificacoes
                     Pais = "",
                     IdUnidade = 0,
                     Unidade = "",
+                    IdCentroCusto = x.posicao.IdCentroCusto,
                 });
 
             // Branch with no position but with country and unit; company, department and role are
@@ -222,6 +226,7 @@ namespace LgEspecificacoes
                     Pais = resultado.pais.Nome,
                     IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
+                    IdCentroCusto = 0,
                 });
 
             // Branch with only a unit.
@@ -247,6 +252,7 @@ namespace LgEspecificacoes
                     Pais = "",
                     IdUnidade = resultado.unidade.IdEmpresaUnidade,
                     Unidade = resultado.unidade.Nome,
+                    IdCentroCusto = 0,
                 });
 
             // Branch with only a country; position and unit fields are shown as 0 and empty
@@ -273,6 +279,7 @@ namespace LgEspecificacoes
                     Pais = resultado.pais.Nome,
                     IdUnidade = 0,
                     Unidade = "",
+                    IdCentroCusto = 0,
                 });
 
             // Branch with no position, country or unit; needs no joins, so such users are kept in
@@ -297,6 +304,7 @@ namespace LgEspecificacoes
                     Pais = "",
                     IdUnidade = 0,
                     Unidade = "",
+                    IdCentroCusto = 0,
                 });
 
             // Concat keeps every branch's rows. The eight projections must give the same members
@@ -320,8 +328,7 @@ namespace LgEspecificacoes
             }
 
             if (centroCustos.Any()) {
-                // IdCentroCusto is never set in any branch projection, so only ids equal to its
-                // default value can match.
+                // Users without a position have IdCentroCusto 0.
                 todosOsJoins = todosOsJoins.Where(vmUsuario => centroCustos.Any(id => vmUsuario.IdCentroCusto == id));
             }
 

@@ -104,7 +104,8 @@ namespace LgEspecificacoes
                     IdPais = resultado.IdPais ?? 0,
                     Pais = resultado.PaisNome,
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.EmpresaUnidade
+                    Unidade = resultado.EmpresaUnidade,
+                    IdCentroCusto = resultado.IdCentroCusto
                 });
             
             var usuariosPosicaoEmpUnidadeSemPais = vPosicao
@@ -126,7 +127,8 @@ namespace LgEspecificacoes
                     IdPais = 0,
                     Pais = "",
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.EmpresaUnidade
+                    Unidade = resultado.EmpresaUnidade,
+                    IdCentroCusto = resultado.IdCentroCusto
                 });
 
             var usuariosPosicaoEmpPaisSemUnidade = vPosicao
@@ -148,7 +150,8 @@ namespace LgEspecificacoes
                     IdPais = resultado.IdPais ?? 0,
                     Pais = resultado.PaisNome,
                     IdUnidade = 0,
-                    Unidade = ""
+                    Unidade = "",
+                    IdCentroCusto = resultado.IdCentroCusto
                 });
 
             var usuariosPosicaoEmpPaisUnidade = vPosicao
@@ -170,7 +173,8 @@ namespace LgEspecificacoes
                     IdPais = 0,
                     Pais = "",
                     IdUnidade = 0,
-                    Unidade = ""
+                    Unidade = "",
+                    IdCentroCusto = resultado.IdCentroCusto
                 });
             
             // Rows without a position get zero or empty company, department and job title. The
@@ -194,7 +198,8 @@ namespace LgEspecificacoes
                     IdPais = resultado.IdPais ?? 0,
                     Pais = resultado.PaisNome,
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.EmpresaUnidade
+                    Unidade = resultado.EmpresaUnidade,
+                    IdCentroCusto = 0
                 });
             
             var usuariosSemPosicaoEmpPais = vPosicao
@@ -216,7 +221,8 @@ namespace LgEspecificacoes
                     IdPais = 0,
                     Pais = "",
                     IdUnidade = resultado.IdEmpresaUnidade ?? 0,
-                    Unidade = resultado.EmpresaUnidade
+                    Unidade = resultado.EmpresaUnidade,
+                    IdCentroCusto = 0
                 });
 
             // Also takes rows whose unit is 0, which a branch requiring a non-null unit can take
@@ -240,7 +246,8 @@ namespace LgEspecificacoes
                     IdPais = resultado.IdPais ?? 0,
                     Pais = resultado.PaisNome,
                     IdUnidade = 0,
-                    Unidade = ""
+                    Unidade = "",
+                    IdCentroCusto = 0
                 });
 
             // This branch does not filter on language. A person with no position, unit or country
@@ -265,7 +272,8 @@ namespace LgEspecificacoes
                     IdPais = 0,
                     Pais = "",
                     IdUnidade = 0,
-                    Unidade = ""
+                    Unidade = "",
+                    IdCentroCusto = 0
                 });
 
             // Concat keeps duplicates and stays one query, so every branch must project the same
@@ -285,8 +293,7 @@ namespace LgEspecificacoes
                 selecionaTudo = selecionaTudo.Where(vmUsuario => empresas.Any(id => vmUsuario.IdEmpresa == id));
             if (cargos.Any())
                 selecionaTudo = selecionaTudo.Where(vmUsuario => cargos.Any(id => vmUsuario.IdCargo == id));
-            // IdCentroCusto is never assigned in any branch, so it holds the property's default on
-            // every record.
+            // Rows without a position have IdCentroCusto 0.
             if (centroCustos.Any())
                 selecionaTudo = selecionaTudo.Where(vmUsuario => centroCustos.Any(id => vmUsuario.IdCentroCusto == id));
             if (departamentos.Any())

@@ -15,20 +15,20 @@ namespace LgInfraServico
 
         public string ObtenhaResource(string chave)
         {
-            // Throws when the current culture has no Idioma row, since idioma is then null.
-            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente();
+            // A current culture with no Idioma row falls back to the default language.
+            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente() ?? this.IdiomaService.ObterIdiomaPadrao();
             return this.ResourceService.ObterValorPorNameECulture(chave, idioma.Sigla);
         }
 
         public List<LgResource> ObtenhaResource(List<string> chaves)
         {
-            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente();
+            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente() ?? this.IdiomaService.ObterIdiomaPadrao();
             return this.ResourceService.ObterValorPorNameECulture(chaves, idioma.Sigla);
         }
 
         public string ObtenhaName(string valor)
         {
-            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente();
+            Idioma idioma = this.IdiomaService.ObterIdiomaCorrente() ?? this.IdiomaService.ObterIdiomaPadrao();
             return this.ResourceService.ObterNamePorValorECulture(valor, idioma.Sigla);
         }
 

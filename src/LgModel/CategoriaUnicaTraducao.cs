@@ -13,11 +13,8 @@ namespace LgModel
         [JsonProperty("nome")]
         public string Nome { get; set; }
 
-        /// <summary>
-        /// Typed as int?, so JSON must send a number or null here, not text.
-        /// </summary>
         [JsonProperty("descricao")]
-        public int? Descricao { get; set; }
+        public string Descricao { get; set; }
 
         [JsonProperty("idioma_id")]
         public int IdIdioma { get; set; }

@@ -411,8 +411,7 @@ namespace LgService
 
         /// <summary>
         /// Deletes the offering along with its participants, categories and instructors, and also
-        /// its parent course. Any other offerings of that course may still point to the removed
-        /// course.
+        /// its parent course when no other offering of that course is left.
         /// </summary>
         public object Remocao(int id)
         {
@@ -431,7 +430,11 @@ namespace LgService
                 RemoverCategorias(id);
                 RemoverInstrutores(id);
 
-                CursoExtracurricularService.Remove(cursoExtracurricular);
+                var specOfertas = CreateSpec<CursoExtracurricularEspecificoPorCursoExtracurricularSpec>();
+                specOfertas.DefineParameters(cursoExtracurricular.Id);
+
+                if (List(specOfertas, PaginacaoMaxima).All(oferta => oferta.Id == id))
+                    CursoExtracurricularService.Remove(cursoExtracurricular);
                 Remove(cursoExtracurricularEspecifico);
 
                 return cursoExtracurricular;
@@ -466,7 +469,7 @@ namespace LgService
                 Validation.ValideEntidadeNaoEncontrada(cursoExtracurricularEspecifico, entidade.Id);
 
                 ObterDadosGerais(entidade, cursoExtracurricularEspecifico, out var cursoExtracurricular, out var portifolioCursoExtracurricular, out var fornecedor);
-                TratarPortifolio(entidade, usuarioLogado, cursoExtracurricular, cursoExtracurricularEspecifico, new List<InstituicaoExtracurricular>() { fornecedor }, false);
+                TratarPortifolio(entidade, usuarioLogado, cursoExtracurricular, cursoExtracurricularEspecifico, fornecedor == null ? TratarFornecedor(entidade.Fornecedores) : new List<InstituicaoExtracurricular>() { fornecedor }, false);
 
                 return true;
             }
@@ -483,7 +486,7 @@ namespace LgService
         /// <summary>
         /// Fills the view model from the first stored portfolio row of the offering, so the new
         /// students inherit its workload, dates, status and segmentation. An offering with no
-        /// portfolio rows makes portifolio null and the next line throws.
+        /// portfolio rows keeps the request's own data, and fornecedor is null.
         /// </summary>
         private void ObterDadosGerais(VMCursoExtracurricularCompleto entidade, CursoExtracurricularEspecifico cursoExtracurricularEspecifico, out CursoExtracurricular cursoExtracurricular, out PortifolioCursoExtracurricular portifolio, out InstituicaoExtracurricular fornecedor)
         {
@@ -496,6 +499,9 @@ namespace LgService
             specPortifolio.DefineParameters(cursoExtracurricularEspecifico.Id);
 
             portifolio = specPortifolio.FirstOrDefault() as PortifolioCursoExtracurricular;
+
+            fornecedor = null;
+            if (portifolio == null) return;
 
             var specFornecedor = CreateSpec<SpecFindById<InstituicaoExtracurricular>>();
             specFornecedor.DefineParameters(portifolio.IdInstituicaoExtracurricular);
@@ -802,15 +808,16 @@ namespace LgService
 
                 curriculo = CurriculoService.Cadastrar(curriculo) as Curriculo;
 
+                var spec = CreateSpec<PortifolioCursoExtracurricularPorCurriculoECursoExtracurricularEspecificoSpec>();
+                spec.DefineParameters(entidade.Id, curriculo.Id);
+
+                // Each provider takes the student's next stored row, in order. A provider with no
+                // row left gets a new one.
+                var portifolios = new Queue<PortifolioCursoExtracurricular>(PortifolioCursoExtracurricularService.List(spec, PaginacaoMaxima));
+
                 foreach (var fornecedor in fornecedores)
                 {
-                    var spec = CreateSpec<PortifolioCursoExtracurricularPorCurriculoECursoExtracurricularEspecificoSpec>();
-                    spec.DefineParameters(entidade.Id, curriculo.Id);
-
-                    // The lookup does not filter by provider, so with several providers the row
-                    // found on the first pass is updated again on later passes, and it ends with
-                    // the last provider.
-                    var portifolio = PortifolioCursoExtracurricularService.FirstOrDefault(spec);
+                    var portifolio = portifolios.Count > 0 ? portifolios.Dequeue() : null;
 
                     if (portifolio == null)
                     {                        
@@ -970,10 +977,10 @@ namespace LgService
                 EnumTipoDeSegmentacao segmentacaoEnum = EnumTipoDeSegmentacao.Nenhum;
                 Enum.TryParse(segmentacao, out segmentacaoEnum);
 
-                // Nenhum here means the text did not parse as a name, and also covers an explicit
-                // "Nenhum". In that case the text is read as a number. Text that is neither a name
-                // nor a number makes Convert.ToInt32 throw FormatException.
-                if (segmentacaoEnum == EnumTipoDeSegmentacao.Nenhum)
+                // Nenhum from any text but "Nenhum" itself means the text did not parse as a name,
+                // and the text is then read as a number. Text that is neither a name nor a number
+                // makes Convert.ToInt32 throw FormatException.
+                if (segmentacaoEnum == EnumTipoDeSegmentacao.Nenhum && segmentacao != EnumTipoDeSegmentacao.Nenhum.ToString())
                 {
                     var segmentacaoValor = Convert.ToInt32(segmentacao);
                     // A number outside the enum is not rejected. The cast keeps it, and ToString
@@ -1029,9 +1036,8 @@ namespace LgService
                 dp.Add("@Origem", entidade.Origem);
                 dp.Add("@Nivel", entidade.Nivel);
                 // Only the first provider is written to the template rows, even when several are
-                // sent. An empty provider list makes FirstOrDefault return null, and reading Id
-                // then throws.
-                dp.Add("@IdFornecedor", fornecedores.FirstOrDefault().Id);
+                // sent. An empty provider list gives a null id.
+                dp.Add("@IdFornecedor", fornecedores.FirstOrDefault()?.Id);
                 dp.Add("@Tipo", entidade.Tipo);
 
                 // The filter on idCurriculo IS NULL keeps this update away from rows that belong

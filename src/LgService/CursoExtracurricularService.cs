@@ -57,8 +57,7 @@ namespace LgService
         }
 
         /// <summary>
-        /// Returns the full course view. A null second parameter leaves the spec's second filter
-        /// unset.
+        /// Returns the full course view, with the category names in the current language.
         /// </summary>
         public LgModel.VMCursoExtracurricularCompleto Consultar(int id)
         {
@@ -66,7 +65,7 @@ namespace LgService
 
             var cursoCategoriaTraducaoSpec = this.CreateSpec<CursoExtracurricularCompletoPorIdSpec>();
 
-            cursoCategoriaTraducaoSpec.DefineParameters(id, null);
+            cursoCategoriaTraducaoSpec.DefineParameters(id, idioma);
 
             var curso = this.FirstOrDefaultSelect<LgModel.VMCursoExtracurricularCompleto>(cursoCategoriaTraducaoSpec);
 

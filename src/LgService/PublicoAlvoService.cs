@@ -817,9 +817,8 @@ namespace LgService
                     .DefineParameters(publicoAlvo.ConteudoId);
                 var informacoesEnviarComunicados = specInformacoes.FirstOrDefault() as TrilhaEnvioComunicado;
 
-                // If no notice settings exist for the learning path, informacoesEnviarComunicados
-                // is null and this throws.
-                if (informacoesEnviarComunicados.EnviarComunicadoVisibilidade)
+                // A learning path with no notice settings sends no notice.
+                if (informacoesEnviarComunicados?.EnviarComunicadoVisibilidade == true)
                 {
                     var spec = CreateSpec<ParametrosExecucaoOperacaoSpec>()
                            .DefinaPatametros(EnumTipoDeOperacao.ComunicadosPosEdicao
@@ -2180,20 +2179,24 @@ namespace LgService
             }
         }
 
-        private IEnumerable<NomeIdTipo> ObterVinculosDiretosIndiretosPublicoAlvo(int idPublicoAlvo, LgFullService<PublicoAlvo> publicoAlvoService)
+        private IEnumerable<NomeIdTipo> ObterVinculosDiretosIndiretosPublicoAlvo(int idPublicoAlvo, LgFullService<PublicoAlvo> publicoAlvoService, HashSet<int> visitados = null)
         {
             var result = new List<NomeIdTipo>();
+            visitados = visitados ?? new HashSet<int> { idPublicoAlvo };
 
             var publicosVinculados = ObterPublicosVinculados(idPublicoAlvo, publicoAlvoService);
 
-            // Recursion follows only linked audiences of type Nenhum. Each of them is added both
-            // here and again by the AddRange below, so callers must de-duplicate, as line 1941
-            // does with Distinct. A cycle of Nenhum links would recurse without end.
+            // Recursion follows only linked audiences of type Nenhum, each one once, so a cycle
+            // of Nenhum links ends. Each of them is added both here and again by the AddRange
+            // below, so callers must de-duplicate, as ExecutarAlgoritmoSelecaoUsuarios does with
+            // Distinct.
             foreach (var publico in publicosVinculados.Where(publico => publico.Tipo.Equals(EnumTipoDePublicoAlvo.Nenhum.ToString())))
             {
+                if (!visitados.Add(publico.Id)) continue;
+
                 result.Add(publico);
 
-                var vinculos = ObterVinculosDiretosIndiretosPublicoAlvo(publico.Id, publicoAlvoService);
+                var vinculos = ObterVinculosDiretosIndiretosPublicoAlvo(publico.Id, publicoAlvoService, visitados);
                 result.AddRange(vinculos);
             }
 
